@@ -1,0 +1,12 @@
+namespace AnimationOrTween
+{
+	public enum EnableCondition
+	{
+		/// <summary>
+		/// DoNothing is 0, so it is the default value of this type.
+		/// </summary>
+		DoNothing,
+		EnableThenPlay,
+		IgnoreDisabledState
+	}
+}
