@@ -135,12 +135,9 @@ public class EditorPannel : MonoBehaviour
         StagePlayManager.Instance.SetAddMoney(10000);
     }
 
-    /// <summary>
-    /// Adds the same 10000 as MoneyUp.
-    /// </summary>
     public void MoneyDown()
     {
-        StagePlayManager.Instance.SetAddMoney(10000);
+        StagePlayManager.Instance.SetAddMoney(-10000);
     }
 
     public void RefreshMoney()
@@ -171,12 +168,12 @@ public class EditorPannel : MonoBehaviour
 
     public void CarOpen()
     {
-        PlayerPrefs.SetInt(DB.kCarInfoList[mEditorCarIndex].prefab, 1);
+        ObscuredPrefs.SetInt(DB.kCarInfoList[mEditorCarIndex].prefab, 1);
     }
 
     public void CarClose()
     {
-        PlayerPrefs.SetInt(DB.kCarInfoList[mEditorCarIndex].prefab, 0);
+        ObscuredPrefs.SetInt(DB.kCarInfoList[mEditorCarIndex].prefab, 0);
     }
 
     /// <summary>
@@ -184,11 +181,11 @@ public class EditorPannel : MonoBehaviour
     /// </summary>
     public void RefreshGarage()
     {
-        PlayerPrefs.SetInt(DB.kCarInfoList[0].prefab, 1);
+        ObscuredPrefs.SetInt(DB.kCarInfoList[0].prefab, 1);
         for (int index = 1; index < DB.kCarInfoList.Count; index++)
         {
             DB.CarInfo carInfo = DB.kCarInfoList[index];
-            PlayerPrefs.SetInt(carInfo.prefab, 0);
+            ObscuredPrefs.SetInt(carInfo.prefab, 0);
         }
         PlayerPrefs.SetInt("SelectCar", 0);
         StagePlayManager.Instance.SetSelectCar(PlayerPrefs.GetInt("SelectCar"));
@@ -213,8 +210,7 @@ public class EditorPannel : MonoBehaviour
     }
 
     /// <summary>
-    /// Track unlocks go through ObscuredPrefs while car unlocks use PlayerPrefs; each state must be
-    /// read back through the same store.
+    /// Track and car unlocks both go through ObscuredPrefs, the store their readers use.
     /// </summary>
     public void TrackListOpen()
     {

@@ -20,6 +20,7 @@ public class LogManager : MonoBehaviour
 
     public void Start()
     {
+        label = GetComponent<UILabel>();
         if (null != label)
         {
             writeList = new string[label.maxLineCount];

@@ -42,7 +42,7 @@ public class MessagePanel : MonoBehaviour
         mOpenCarLabel = mDownload.transform.Find("OpenCar").GetComponent<UILabel>();
         
         mDownloadContentLabel = mDownload.transform.Find("Content").GetComponent<UILabel>();
-        mUploadContentLabel = mDownload.transform.Find("Content").GetComponent<UILabel>();
+        mUploadContentLabel = mUpload.transform.Find("Content").GetComponent<UILabel>();
 
         mDownloadComplete.SetActive(false);
         mUploadComplete.SetActive(false);
@@ -73,7 +73,7 @@ public class MessagePanel : MonoBehaviour
         mNetwork.SetActive(false);
 
 
-        mDownloadContentLabel.gameObject.SetActive(true);
+        mUploadContentLabel.gameObject.SetActive(true);
         mUploadComplete.SetActive(false);
         mUploadOkay.SetActive(false);
     }
@@ -83,7 +83,7 @@ public class MessagePanel : MonoBehaviour
         // Only the success parts are switched here, so the view keeps whatever its sibling views
         // were set to.
         mUpload.SetActive(true);
-        mDownloadContentLabel.gameObject.SetActive(false);
+        mUploadContentLabel.gameObject.SetActive(false);
         mUploadComplete.SetActive(true);
         mUploadOkay.SetActive(true);
     }

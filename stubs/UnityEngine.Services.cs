@@ -1,0 +1,218 @@
+// Stand-in for the Unity engine's services and built-in components: Time, Input, PlayerPrefs,
+// Resources, Debug, Application, Screen, QualitySettings, RenderSettings, audio, particles, camera,
+// collider, immediate-mode GUI and the inspector attributes. Not Unity: a plain replacement written
+// from the game's calls. Nothing is drawn or played; state is kept so the game and host can read it.
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace UnityEngine
+{
+	public static class Time
+	{
+		public static float deltaTime { get; private set; }
+		public static float unscaledDeltaTime { get; private set; }
+		public static float time { get; private set; }
+		public static float timeScale = 1f;
+
+		internal static void Advance(float seconds)
+		{
+			unscaledDeltaTime = seconds;
+			deltaTime = seconds * timeScale;
+			time += deltaTime;
+		}
+
+		internal static void Reset()
+		{
+			deltaTime = unscaledDeltaTime = time = 0f;
+			timeScale = 1f;
+		}
+	}
+
+	public enum KeyCode { None, Escape, LeftArrow, RightArrow, UpArrow, DownArrow, Space, Return }
+
+	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+
+	public struct Touch
+	{
+		public Vector2 position;
+		public TouchPhase phase;
+	}
+
+	/// <summary>Keys and touches are set by the host (the start and the tests), not by a device.</summary>
+	public static class Input
+	{
+		static readonly HashSet<KeyCode> sHeld = new HashSet<KeyCode>();
+		static readonly HashSet<KeyCode> sPressed = new HashSet<KeyCode>();
+		static Touch[] sTouches = new Touch[0];
+
+		public static bool GetKey(KeyCode key) { return sHeld.Contains(key); }
+		public static bool GetKeyDown(KeyCode key) { return sPressed.Contains(key); }
+		public static int touchCount { get { return sTouches.Length; } }
+		public static Touch GetTouch(int index) { return sTouches[index]; }
+
+		/// <summary>Holds or releases a key; a key that goes down counts as pressed for the next frame.</summary>
+		public static void SetKey(KeyCode key, bool down)
+		{
+			if (down && sHeld.Add(key)) sPressed.Add(key);
+			if (!down) sHeld.Remove(key);
+		}
+
+		public static void SetTouches(params Touch[] touches) { sTouches = touches; }
+
+		internal static void EndFrame() { sPressed.Clear(); }
+
+		internal static void Reset()
+		{
+			sHeld.Clear();
+			sPressed.Clear();
+			sTouches = new Touch[0];
+		}
+	}
+
+	/// <summary>Kept in memory for the run.</summary>
+	public static class PlayerPrefs
+	{
+		static readonly Dictionary<string, object> sValues = new Dictionary<string, object>();
+
+		public static int GetInt(string key, int defaultValue = 0) { return Get(key, defaultValue); }
+		public static float GetFloat(string key, float defaultValue = 0f) { return Get(key, defaultValue); }
+		public static string GetString(string key, string defaultValue = "") { return Get(key, defaultValue); }
+		public static void SetInt(string key, int value) { sValues[key] = value; }
+		public static void SetFloat(string key, float value) { sValues[key] = value; }
+		public static void SetString(string key, string value) { sValues[key] = value; }
+		public static bool HasKey(string key) { return sValues.ContainsKey(key); }
+		public static void DeleteAll() { sValues.Clear(); }
+
+		static T Get<T>(string key, T defaultValue)
+		{
+			object value;
+			return sValues.TryGetValue(key, out value) && value is T ? (T)value : defaultValue;
+		}
+	}
+
+	public class TextAsset : Object
+	{
+		public string text { get; internal set; }
+	}
+
+	public static class Resources
+	{
+		internal static readonly Dictionary<string, TextAsset> sTexts = new Dictionary<string, TextAsset>();
+
+		/// <summary>
+		/// An asset that the host handed over, else a TextAsset read from the Resources folder
+		/// beside the program, by path without extension; null where there is neither.
+		/// </summary>
+		public static Object Load(string path)
+		{
+			Object asset = EngineHost.LoadAsset(path);
+			if (asset != null) return asset;
+			TextAsset text;
+			if (sTexts.TryGetValue(path, out text)) return text;
+			string file = Path.Combine(AppContext.BaseDirectory, "Resources", path);
+			string dir = Path.GetDirectoryName(file);
+			if (!Directory.Exists(dir)) return null;
+			string[] found = Directory.GetFiles(dir, Path.GetFileName(file) + ".*");
+			if (found.Length == 0) return null;
+			text = new TextAsset { name = Path.GetFileName(file), text = File.ReadAllText(found[0]) };
+			sTexts[path] = text;
+			return text;
+		}
+
+		public static void UnloadUnusedAssets() { }
+	}
+
+	public static class Debug
+	{
+		public static void Log(object message) { Console.Error.WriteLine(message); }
+		public static void LogError(object message) { Console.Error.WriteLine("ERROR: " + message); }
+	}
+
+	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+
+	public static class Application
+	{
+		public static int targetFrameRate = -1;
+		public static string bundleIdentifier = "com.example.onetouchracing";
+		public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+
+		public static void Quit() { EngineHost.QuitRequested = true; }
+	}
+
+	public static class Screen
+	{
+		public static int width = 720;
+		public static int height = 1280;
+		public static bool fullScreen;
+
+		public static void SetResolution(int w, int h, bool full)
+		{
+			width = w;
+			height = h;
+			fullScreen = full;
+		}
+	}
+
+	public static class QualitySettings
+	{
+		static int sLevel = 3;
+		public static void SetQualityLevel(int index) { sLevel = index; }
+		public static int GetQualityLevel() { return sLevel; }
+	}
+
+	public static class RenderSettings
+	{
+		public static Color ambientLight;
+	}
+
+	public class AudioClip : Object { }
+
+	public class AudioSource : Behaviour
+	{
+		public AudioClip clip;
+		public float pitch = 1f;
+		public bool isPlaying { get; private set; }
+		public void Play() { isPlaying = true; }
+		public void Stop() { isPlaying = false; }
+	}
+
+	public class ParticleSystem : Component
+	{
+		public bool playOnAwake = true;
+		public float duration = 5f;
+		public bool isPlaying { get; private set; }
+		public void Play(bool withChildren) { isPlaying = true; }
+		public void Stop(bool withChildren) { isPlaying = false; }
+	}
+
+	public class Camera : Behaviour { }
+
+	public class BoxCollider : Behaviour { }
+
+	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight }
+
+	public class GUIStyleState
+	{
+		public Color textColor;
+	}
+
+	public class GUIStyle
+	{
+		public TextAnchor alignment;
+		public int fontSize;
+		public GUIStyleState normal = new GUIStyleState();
+	}
+
+	/// <summary>Nothing is drawn: the labels of the frame are kept for the host to print.</summary>
+	public static class GUI
+	{
+		public static void Label(Rect position, string text, GUIStyle style) { EngineHost.GuiLabels.Add(text); }
+	}
+
+	[AttributeUsage(AttributeTargets.Field)]
+	public sealed class HideInInspector : Attribute { }
+
+	[AttributeUsage(AttributeTargets.Field)]
+	public sealed class SerializeField : Attribute { }
+}
