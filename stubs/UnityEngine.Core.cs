@@ -368,8 +368,14 @@ namespace UnityEngine
 		{
 			GameObject go = new GameObject(path);
 			go.mIsAsset = true;
-			sAssets[path] = go;
+			AddAsset(path, go);
 			return go;
+		}
+
+		/// <summary>Hands an asset to Resources.Load under the path.</summary>
+		public static void AddAsset(string path, Object asset)
+		{
+			sAssets[path] = asset;
 		}
 
 		internal static Object LoadAsset(string path)

@@ -93,6 +93,8 @@ namespace UnityEngine
 
 	public class TextAsset : Object
 	{
+		public TextAsset() { }
+		public TextAsset(string text) { this.text = text; }
 		public string text { get; internal set; }
 	}
 
