@@ -11,7 +11,8 @@ using Xunit;
 /// </summary>
 public static class Game
 {
-	public static void Start(bool _develop = false)
+	/// <summary>_save, when given, writes an earlier session's saved state before the scene loads.</summary>
+	public static void Start(bool _develop = false, System.Action _save = null)
 	{
 		EngineHost.Clear();
 		PlayerPrefs.DeleteAll();
@@ -20,6 +21,7 @@ public static class Game
 		DB.kTrackInfoList.Clear();
 		LogManager.instance = null;
 		Everyplay.SharingModalShown = false;
+		if (_save != null) _save();
 		SceneBuilder.Build(_develop);
 		Wait(1.0f);
 	}
