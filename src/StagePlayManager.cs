@@ -177,12 +177,16 @@ public class StagePlayManager : MonoBehaviour
 		kIsFinishResult = false;
 		kIsRecordResult = false;
 		kIsEnableResult = false;
+		FromStart();
+		mIsReady = true;
+	}
+
+	void FromStart()
+	{
 		kPlayTimeLab = 0.0f;
 		kCurrentTrackSize = 0.0f;
-
 		HierarchyMember.instance._TrackList.Reset();
 		mPlayer.UpLift();
-		mIsReady = true;
 	}
 
 	// Called on every frame of "Go!"; the run starts once.
@@ -223,10 +227,7 @@ public class StagePlayManager : MonoBehaviour
 		UI2DManager.Instance.RecordButtonOn(true);
 		GoogleAnalyticsManager.instance.Replay(kSelectTrack);
 
-		kPlayTimeLab = 0.0f;
-		kCurrentTrackSize = 0.0f;
-		HierarchyMember.instance._TrackList.Reset();
-		mPlayer.UpLift();
+		FromStart();
 		kIsPlay = true;
 	}
 

@@ -149,11 +149,9 @@ namespace UnityEngine.Purchasing.Security
 		public string purchaseToken { get; internal set; }
 	}
 
-	public class AppleInAppPurchaseReceipt : IPurchaseReceipt
+	/// <summary>This store issues Google Play receipts only.</summary>
+	public class AppleInAppPurchaseReceipt
 	{
-		public string productID { get; internal set; }
-		public DateTime purchaseDate { get; internal set; }
-		public string transactionID { get; internal set; }
 		public string originalTransactionIdentifier { get; internal set; }
 		public DateTime cancellationDate { get; internal set; }
 		public int quantity { get; internal set; }
