@@ -113,6 +113,15 @@ public class GooglePlayManager : SA.Common.Pattern.Singleton<GooglePlayManager>
 	public void SubmitScore(string name, long score) { SubmitScoreById(name, score); }
 
 	public void ShowLeaderBoardsUI() { }
+
+	/// <summary>The service's state starts anew with a new scene, as in a new run of the program.</summary>
+	internal static void Reset()
+	{
+		ActionScoreSubmited = null;
+		ActionScoresListLoaded = null;
+		ActionLeaderboardsLoaded = null;
+		Instance.mBoards.Clear();
+	}
 }
 
 public static class SA_StatusBar

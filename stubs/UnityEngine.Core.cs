@@ -431,7 +431,7 @@ namespace UnityEngine
 			foreach (MonoBehaviour b in all) if (b.mStarted && Runs(b)) b.Call(method);
 		}
 
-		/// <summary>Empties the scene and the assets, with OnDisable and OnDestroy, for a new test.</summary>
+		/// <summary>Empties the scene, the assets and the services' state, with OnDisable and OnDestroy, for a new test, as a new run of the program would.</summary>
 		public static void Clear()
 		{
 			foreach (GameObject go in sObjects.ToList())
@@ -444,6 +444,7 @@ namespace UnityEngine
 			Time.Reset();
 			Input.Reset();
 			Resources.sTexts.Clear();
+			GooglePlayManager.Reset();
 			Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		}
 
