@@ -69,6 +69,12 @@ public static class Game
 	{
 		Tap("2D UI", "OpenInGamePannel");
 		Tap("2D UI", "ReadyToStart");
+		Drive(_steer);
+	}
+
+	/// <summary>Runs frames of the race under way until the result shows.</summary>
+	public static void Drive(bool _steer = true)
+	{
 		for (int i = 0; i < 30 * 120 && !Stage.kIsEnableResult; i++)
 		{
 			string shape = Car.kCurrentTrack.GetComponent<Track>().kShape.ToString();
