@@ -46,12 +46,12 @@ public class GPScore
 public class GPLeaderBoard
 {
 	public string Id;
-	internal readonly List<long> mScores = new List<long>();
+	public readonly List<long> Scores = new List<long>();
 
 	/// <summary>The player is the only one who submits here, so any score of theirs ranks first.</summary>
 	public GPScore GetCurrentPlayerScore(GPBoardTimeSpan span, GPCollectionType collection)
 	{
-		return new GPScore { Rank = mScores.Count == 0 ? -1 : 1 };
+		return new GPScore { Rank = Scores.Count == 0 ? -1 : 1 };
 	}
 }
 
@@ -106,7 +106,7 @@ public class GooglePlayManager : SA.Common.Pattern.Singleton<GooglePlayManager>
 	public void SubmitScoreById(string id, long score)
 	{
 		GPLeaderBoard board = GetLeaderBoard(id);
-		board.mScores.Add(score);
+		board.Scores.Add(score);
 		if (ActionScoreSubmited != null) ActionScoreSubmited(new GP_LeaderboardResult { Leaderboard = board });
 	}
 
