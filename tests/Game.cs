@@ -40,6 +40,14 @@ public static class Game
 		Wait(SceneBuilder.FRAME);
 	}
 
+	/// <summary>A drag that leaves the scroll view at localPosition.x = _x, then a frame.</summary>
+	public static void Drag(string _view, float _x)
+	{
+		Transform view = Get(_view);
+		view.localPosition = new Vector3(_x, view.localPosition.y, view.localPosition.z);
+		Wait(SceneBuilder.FRAME);
+	}
+
 	public static Transform Get(string _path)
 	{
 		string[] parts = _path.Split(new[] { '/' }, 2);

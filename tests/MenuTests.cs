@@ -6,13 +6,6 @@ public class MenuTests
 {
 	const string GARAGE = "2D UI/GaragePannel";
 
-	static void Scroll(string _view, float _x)
-	{
-		Transform view = Game.Get(_view);
-		view.localPosition = new Vector3(_x, view.localPosition.y, view.localPosition.z);
-		Game.Wait(SceneBuilder.FRAME);
-	}
-
 	static void OpenMenu(string _open)
 	{
 		Game.Tap("2D UI", "OpenInGamePannel");
@@ -73,14 +66,14 @@ public class MenuTests
 		Game.Start(false, () => ObscuredPrefs.SetInt(StrDef.MY_COIN, 1500));
 		OpenMenu("OpenGaragePannel");
 
-		Scroll(GARAGE + "/Scroll View", -600);
+		Game.Drag(GARAGE + "/Scroll View", -600);
 		Assert.True(Game.Active(GARAGE + "/BUY Button"));
 		Game.Tap(GARAGE, "Buy");
 		Assert.Equal(0, ObscuredPrefs.GetInt("Car_03"));
 		Assert.Equal(1500, Game.Coins);
 		Assert.Equal(Color.red, Game.Get("2D UI/InGamePannel/PlayInfomation/Money").GetComponent<UILabel>().color);
 
-		Scroll(GARAGE + "/Scroll View", -400);
+		Game.Drag(GARAGE + "/Scroll View", -400);
 		Game.Tap(GARAGE, "Buy");
 		Assert.Equal(1, ObscuredPrefs.GetInt("Car_02"));
 		Assert.Equal(500, Game.Coins);
@@ -99,15 +92,15 @@ public class MenuTests
 		OpenMenu("OpenGaragePannel");
 		string classLock = GARAGE + "/Scroll View/UIGrid/Item 6/itemgroup/ClassUnLock";
 
-		Scroll(GARAGE + "/Scroll View", -1200);
+		Game.Drag(GARAGE + "/Scroll View", -1200);
 		Assert.False(Game.Active(GARAGE + "/BUY Button"));
 		Assert.True(Game.Active(classLock));
 
-		Scroll(GARAGE + "/Scroll View", -1000);
+		Game.Drag(GARAGE + "/Scroll View", -1000);
 		Game.Tap(GARAGE, "Buy");
 		Assert.Equal(1, ObscuredPrefs.GetInt("Car_05"));
 
-		Scroll(GARAGE + "/Scroll View", -1200);
+		Game.Drag(GARAGE + "/Scroll View", -1200);
 		Assert.True(Game.Active(GARAGE + "/BUY Button"));
 		Assert.False(Game.Active(classLock));
 	}
@@ -118,9 +111,9 @@ public class MenuTests
 		Game.Start(false, () => ObscuredPrefs.SetInt("Car_03", 1));
 		OpenMenu("OpenGaragePannel");
 
-		Scroll(GARAGE + "/Scroll View", -200);
+		Game.Drag(GARAGE + "/Scroll View", -200);
 		Assert.False(Game.Active(GARAGE + "/SELECT Button"));
-		Scroll(GARAGE + "/Scroll View", -600);
+		Game.Drag(GARAGE + "/Scroll View", -600);
 		Assert.True(Game.Active(GARAGE + "/SELECT Button"));
 
 		Game.Tap(GARAGE, "Select");
@@ -139,7 +132,7 @@ public class MenuTests
 		Game.Start();
 		OpenMenu("OpenTrackPannel");
 
-		Scroll("2D UI/TrackPannel/Scroll View", -200);
+		Game.Drag("2D UI/TrackPannel/Scroll View", -200);
 		Assert.False(Game.Active("2D UI/TrackPannel/SELECT Button"));
 
 		ObscuredPrefs.SetInt("Track_02", 1);

@@ -73,8 +73,7 @@ public class PartTests
 		Game.Tap("2D UI", "OpenGaragePannel");
 		Game.Wait(1);
 		Assert.False(Game.Active("2D UI/GaragePannel/Scroll View/UIGrid/Item 2/itemgroup/UnLock"));
-		Game.Get("2D UI/GaragePannel/Scroll View").localPosition = new Vector3(-400, 0, 0);
-		Game.Wait(SceneBuilder.FRAME);
+		Game.Drag("2D UI/GaragePannel/Scroll View", -400);
 		Assert.True(Game.Active("2D UI/GaragePannel/SELECT Button"));
 		Game.Tap("2D UI/GaragePannel", "Select");
 		Game.Wait(2);

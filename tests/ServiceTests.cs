@@ -11,9 +11,7 @@ public class ServiceTests
 		Game.Start();
 		Game.Tap("2D UI", "OpenGaragePannel");
 		Game.Wait(1);
-		Transform scroll = Game.Get("2D UI/GaragePannel/Scroll View");
-		scroll.localPosition = new Vector3(0.0f, scroll.localPosition.y, scroll.localPosition.z);
-		Game.Wait(SceneBuilder.FRAME);
+		Game.Drag("2D UI/GaragePannel/Scroll View", 0.0f);
 		int coins = Game.Coins;
 
 		Game.Tap("2D UI/GaragePannel", "Buy");
