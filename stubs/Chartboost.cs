@@ -18,7 +18,6 @@ namespace ChartboostSDK
 		static bool sRewardedVideo;
 
 		public static void cacheInterstitial(CBLocation location) { sInterstitial = true; }
-		public static bool hasInterstitial(CBLocation location) { return sInterstitial; }
 
 		public static void showInterstitial(CBLocation location)
 		{

@@ -56,11 +56,6 @@ namespace UnityEngine
 			return copy;
 		}
 
-		public static T Instantiate<T>(T original) where T : Object
-		{
-			return (T)EngineHost.Clone(original);
-		}
-
 		public override string ToString() { return name; }
 	}
 
@@ -272,7 +267,7 @@ namespace UnityEngine
 		}
 	}
 
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		internal Transform mParent;
 		internal readonly List<Transform> mChildren = new List<Transform>();
@@ -292,8 +287,6 @@ namespace UnityEngine
 		public int childCount { get { return mChildren.Count; } }
 
 		public Transform GetChild(int index) { return mChildren[index]; }
-
-		public IEnumerator GetEnumerator() { return mChildren.ToList().GetEnumerator(); }
 
 		public Vector3 position
 		{

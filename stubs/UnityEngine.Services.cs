@@ -12,31 +12,26 @@ namespace UnityEngine
 	{
 		public static float deltaTime { get; private set; }
 		public static float unscaledDeltaTime { get; private set; }
-		public static float time { get; private set; }
 		public static float timeScale = 1f;
 
 		internal static void Advance(float seconds)
 		{
 			unscaledDeltaTime = seconds;
 			deltaTime = seconds * timeScale;
-			time += deltaTime;
 		}
 
 		internal static void Reset()
 		{
-			deltaTime = unscaledDeltaTime = time = 0f;
+			deltaTime = unscaledDeltaTime = 0f;
 			timeScale = 1f;
 		}
 	}
 
 	public enum KeyCode { None, Escape, LeftArrow, RightArrow, UpArrow, DownArrow, Space, Return }
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-
 	public struct Touch
 	{
 		public Vector2 position;
-		public TouchPhase phase;
 	}
 
 	/// <summary>Keys and touches are set by the host (the start and the tests), not by a device.</summary>
@@ -146,21 +141,18 @@ namespace UnityEngine
 	{
 		public static int width = 720;
 		public static int height = 1280;
-		public static bool fullScreen;
 
 		public static void SetResolution(int w, int h, bool full)
 		{
 			width = w;
 			height = h;
-			fullScreen = full;
 		}
 	}
 
 	public static class QualitySettings
 	{
-		static int sLevel = 3;
-		public static void SetQualityLevel(int index) { sLevel = index; }
-		public static int GetQualityLevel() { return sLevel; }
+		/// <summary>Nothing is rendered, so no level takes effect.</summary>
+		public static void SetQualityLevel(int index) { }
 	}
 
 	public static class RenderSettings
