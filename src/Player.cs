@@ -75,6 +75,20 @@ public class Player : MonoBehaviour
 		}
 
 		Drive(kCurrentVelocity * Time.deltaTime);
+		if (kIsFinish || kIsFallen)
+		{
+			StopSkid();
+		}
+	}
+
+	// At the end of a run and back at the start, the skid stops as when the handle is let go.
+	void StopSkid()
+	{
+		if (mSteer != 0)
+		{
+			SoundManager.instance.Skid(false, mSteer > 0);
+		}
+		mSteer = 0;
 	}
 
 	// -1 left, 1 right, 0 none.
@@ -158,7 +172,7 @@ public class Player : MonoBehaviour
 		mTrackDistance = 0.0f;
 		kIsFinish = false;
 		kIsFallen = false;
-		mSteer = 0;
+		StopSkid();
 		mLogIndex = 0;
 		if (!StagePlayManager.Instance.kIsRecord)
 		{

@@ -191,6 +191,12 @@ public class PartTests
 		Input.SetKey(KeyCode.LeftArrow, false);
 		Game.Wait(SceneBuilder.FRAME);
 		Assert.False(skid.isPlaying);
+
+		// The race ends with the key of the last turn held.
+		Game.Drive();
+		Game.Wait(6);
+		Assert.True(Game.Active("2D UI/ResultPannel"));
+		Assert.False(skid.isPlaying);
 	}
 
 	[Fact]
