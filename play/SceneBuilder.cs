@@ -2,8 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// Does the scene load's part: makes the objects that the game's scripts look up, with the game's
-/// components on them, in an order that satisfies what each Awake and Start reads. Course prefabs
-/// are engine assets, not in the sources: each track gets a placeholder course.
+/// components on them, in an order that satisfies what each Awake and Start reads. Course and car
+/// prefabs are engine assets, not in the sources: each track and each car gets a placeholder.
 /// </summary>
 public static class SceneBuilder
 {
@@ -57,6 +57,22 @@ public static class SceneBuilder
 		for (int i = 0; i < DB.kTrackInfoList.Count; i++)
 		{
 			BuildCourse(DB.kTrackInfoList[i]);
+		}
+		for (int i = 0; i < DB.kCarInfoList.Count; i++)
+		{
+			BuildCar(DB.kCarInfoList[i]);
+		}
+	}
+
+	/// <summary>A blank car model: two front wheels that swing a few degrees.</summary>
+	static void BuildCar(DB.CarInfo _info)
+	{
+		GameObject car = EngineHost.CreateAsset(_info.prefab);
+		foreach (string wheel in new[] { "FrontWheelLeft", "FrontWheelRight" })
+		{
+			Wheels wheels = car.transform.Find(wheel).gameObject.AddComponent<Wheels>();
+			wheels._Angle = 5.0f;
+			wheels._Period = 1.0f;
 		}
 	}
 

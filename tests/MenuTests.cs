@@ -1,3 +1,4 @@
+using System.Linq;
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 using Xunit;
@@ -11,6 +12,12 @@ public class MenuTests
 		Game.Tap("2D UI", "OpenInGamePannel");
 		Game.Tap("2D UI", _open);
 		Game.Wait(1);
+	}
+
+	static string[] CarModels()
+	{
+		Transform player = Game.Car.transform;
+		return Enumerable.Range(0, player.childCount).Select(i => player.GetChild(i).name).ToArray();
 	}
 
 	static bool EngineSound()
@@ -116,11 +123,15 @@ public class MenuTests
 		Game.Drag(GARAGE + "/Scroll View", -600);
 		Assert.True(Game.Active(GARAGE + "/SELECT Button"));
 
+		Assert.Contains("Car_01(Clone)", CarModels());
 		Game.Tap(GARAGE, "Select");
 		Assert.True(Game.Active("2D UI/Loading"));
 		Game.Wait(2.5f);
 		Assert.False(Game.Active("2D UI/Loading"));
 		Assert.Equal(2, Game.Stage.kSelectCar);
+		Assert.Contains("Car_03(Clone)", CarModels());
+		Assert.DoesNotContain("Car_01(Clone)", CarModels());
+		Assert.NotEqual(Quaternion.identity, Game.Get("Player/Car_03(Clone)/FrontWheelLeft").localRotation);
 		Assert.Equal(2, ObscuredPrefs.GetInt("SelectCar"));
 		Assert.Equal(DB.kCarInfoList[2].maxSpeedLevel * 0.1f, Game.Car.kMaxVelocity);
 		Assert.False(Game.Active(GARAGE + "/SELECT Button"));
