@@ -1,7 +1,8 @@
 // Stand-in for the Google Play games services and Game Center plug-in (sign-in and leaderboards).
 // Not the plug-in, and no service is reached: Connect succeeds and raises the connection events; a
 // board keeps in memory the scores submitted to it and ranks the player from them (-1 while the
-// player has none); each call raises the event with which the service answers it.
+// player has none); each call raises the event with which the service answers it, a submitted
+// score and a player-centred load on the next frame of the engine stand-in, as over the network.
 using System;
 using System.Collections.Generic;
 
@@ -100,14 +101,14 @@ public class GooglePlayManager : SA.Common.Pattern.Singleton<GooglePlayManager>
 
 	public void LoadPlayerCenteredScores(string id, GPBoardTimeSpan span, GPCollectionType collection, int maxResults)
 	{
-		if (ActionScoresListLoaded != null) ActionScoresListLoaded(new GooglePlayResult());
+		GooglePlayAnswers.NextFrame(() => { if (ActionScoresListLoaded != null) ActionScoresListLoaded(new GooglePlayResult()); });
 	}
 
 	public void SubmitScoreById(string id, long score)
 	{
 		GPLeaderBoard board = GetLeaderBoard(id);
 		board.Scores.Add(score);
-		if (ActionScoreSubmited != null) ActionScoreSubmited(new GP_LeaderboardResult { Leaderboard = board });
+		GooglePlayAnswers.NextFrame(() => { if (ActionScoreSubmited != null) ActionScoreSubmited(new GP_LeaderboardResult { Leaderboard = board }); });
 	}
 
 	public void SubmitScore(string name, long score) { SubmitScoreById(name, score); }
@@ -121,6 +122,27 @@ public class GooglePlayManager : SA.Common.Pattern.Singleton<GooglePlayManager>
 		ActionScoresListLoaded = null;
 		ActionLeaderboardsLoaded = null;
 		Instance.mBoards.Clear();
+	}
+}
+
+/// <summary>Raises, in its Update, the answers asked for before this frame.</summary>
+class GooglePlayAnswers : UnityEngine.MonoBehaviour
+{
+	static GooglePlayAnswers sInstance;
+	readonly List<KeyValuePair<int, Action>> mAnswers = new List<KeyValuePair<int, Action>>();
+
+	internal static void NextFrame(Action answer)
+	{
+		if (sInstance == null) sInstance = new UnityEngine.GameObject("GooglePlayAnswers").AddComponent<GooglePlayAnswers>();
+		sInstance.mAnswers.Add(new KeyValuePair<int, Action>(UnityEngine.EngineHost.sFrame, answer));
+	}
+
+	void Update()
+	{
+		Predicate<KeyValuePair<int, Action>> asked = a => a.Key < UnityEngine.EngineHost.sFrame;
+		List<KeyValuePair<int, Action>> due = mAnswers.FindAll(asked);
+		mAnswers.RemoveAll(asked);
+		foreach (KeyValuePair<int, Action> answer in due) answer.Value();
 	}
 }
 

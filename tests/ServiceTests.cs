@@ -173,22 +173,38 @@ public class ServiceTests
 		Assert.False(Game.Active("2D UI/MessagePanel"));
 	}
 
-	/// <summary>A rank reload after a finished race saves the rank and shows it on the result and the course panel.</summary>
+	/// <summary>
+	/// A rank reload after a finished race saves the rank and shows it on the result and the course
+	/// panel; the next course's race, answered a frame later, gets that course's own rank.
+	/// </summary>
 	[Fact]
 	public void ReloadRankShowsWorldRankOnResultAndCoursePanel()
 	{
+		const string RANK = "2D UI/ResultPannel/Record/MyWorldRank";
+		const string ITEM = "2D UI/TrackPannel/Scroll View/UIGrid/Item {0}/itemgroup/TrackRecord/WorldRank/MyWorldRank";
 		Game.Start();
 		Game.Race();
 		Game.Wait(2);
-		Assert.Equal("-", Game.Text("2D UI/ResultPannel/Record/MyWorldRank"));
+		Assert.Equal("-", Game.Text(RANK));
 
 		Game.Tap("2D UI/ResultPannel", "ReloadRank");
 		Assert.Equal(1, ObscuredPrefs.GetInt("WorldRank0"));
-		Assert.Equal("1", Game.Text("2D UI/ResultPannel/Record/MyWorldRank"));
-
 		Game.Wait(1);
+		Assert.Equal("1", Game.Text(RANK));
+
 		Game.Tap("2D UI", "OpenTrackPannel");
-		Assert.Equal("1", Game.Text("2D UI/TrackPannel/Scroll View/UIGrid/Item 0/itemgroup/TrackRecord/WorldRank/MyWorldRank"));
+		Assert.Equal("1", Game.Text(string.Format(ITEM, 0)));
+		Game.Wait(1);
+		Game.Drag("2D UI/TrackPannel/Scroll View", -200);
+		Game.Tap("2D UI/TrackPannel", "Select");
+		Game.Wait(1.5f);
+		Game.Race();
+		Game.Wait(2);
+		Assert.Equal(1, ObscuredPrefs.GetInt("WorldRank1"));
+		Assert.Equal("1", Game.Text(RANK));
+
+		Game.Tap("2D UI", "OpenTrackPannel");
+		Assert.Equal("1", Game.Text(string.Format(ITEM, 1)));
 	}
 
 	/// <summary>The save patch opens the course after a cleared EXTREME course and resets the car, once.</summary>
