@@ -5,7 +5,8 @@ using UnityEngine;
 
 /// <summary>
 /// The start: builds the scene, runs frames of 1/30 s and reads commands, one a line, from standard
-/// input or from the file named as the argument. Each stands in for a touch or for the screen.
+/// input or from the file named as the argument. Each stands in for a touch or for the screen. At
+/// the end the saved state is written beside the program.
 /// </summary>
 public static class Program
 {
@@ -33,6 +34,10 @@ public static class Program
 				Console.WriteLine("! " + e.Message);
 			}
 		}
+
+		// As the engine saves on quit: the saved state outlives the program.
+		PlayerPrefs.Save();
+		CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.Save();
 	}
 
 	static void Execute(string _line)

@@ -1,9 +1,11 @@
 // Stand-in for the Unity engine's services and built-in components: Time, Input, PlayerPrefs,
 // Resources, Debug, Application, Screen, QualitySettings, RenderSettings, audio, particles, camera,
 // collider, immediate-mode GUI and the inspector attributes. Not Unity: a plain replacement written
-// from the game's calls. Nothing is drawn or played; state is kept so the game and host can read it.
+// from the game's calls. Nothing is drawn or played; state is kept so the game and host can read
+// it, and PlayerPrefs in a file beside the program.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 
 namespace UnityEngine
@@ -65,24 +67,80 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>Kept in memory for the run.</summary>
+	/// <summary>Kept in PlayerPrefs.txt beside the program, as the device keeps them between launches.</summary>
 	public static class PlayerPrefs
 	{
-		static readonly Dictionary<string, object> sValues = new Dictionary<string, object>();
+		static readonly PrefsStore sStore = new PrefsStore("PlayerPrefs.txt");
 
-		public static int GetInt(string key, int defaultValue = 0) { return Get(key, defaultValue); }
-		public static float GetFloat(string key, float defaultValue = 0f) { return Get(key, defaultValue); }
-		public static string GetString(string key, string defaultValue = "") { return Get(key, defaultValue); }
-		public static void SetInt(string key, int value) { sValues[key] = value; }
-		public static void SetFloat(string key, float value) { sValues[key] = value; }
-		public static void SetString(string key, string value) { sValues[key] = value; }
-		public static bool HasKey(string key) { return sValues.ContainsKey(key); }
-		public static void DeleteAll() { sValues.Clear(); }
+		public static int GetInt(string key, int defaultValue = 0) { return sStore.Get(key, defaultValue); }
+		public static float GetFloat(string key, float defaultValue = 0f) { return sStore.Get(key, defaultValue); }
+		public static string GetString(string key, string defaultValue = "") { return sStore.Get(key, defaultValue); }
+		public static void SetInt(string key, int value) { sStore.Set(key, value); }
+		public static void SetFloat(string key, float value) { sStore.Set(key, value); }
+		public static void SetString(string key, string value) { sStore.Set(key, value); }
+		public static bool HasKey(string key) { return sStore.HasKey(key); }
+		public static void DeleteAll() { sStore.DeleteAll(); }
+		public static void Save() { sStore.Save(); }
+	}
 
-		static T Get<T>(string key, T defaultValue)
+	/// <summary>
+	/// Saved values, read from their file beside the program when first used and written back by
+	/// Save: plain text, one value a line, with its key, type and value tab-separated.
+	/// </summary>
+	internal sealed class PrefsStore
+	{
+		readonly string mFile;
+		Dictionary<string, object> mValues;
+
+		internal PrefsStore(string fileName) { mFile = Path.Combine(AppContext.BaseDirectory, fileName); }
+
+		Dictionary<string, object> Values
+		{
+			get
+			{
+				if (mValues != null) return mValues;
+				mValues = new Dictionary<string, object>();
+				if (!File.Exists(mFile)) return mValues;
+				foreach (string line in File.ReadAllLines(mFile))
+				{
+					string[] part = line.Split('\t', 3);
+					if (part.Length < 3) continue;
+					switch (part[1])
+					{
+						case "int": mValues[part[0]] = int.Parse(part[2], CultureInfo.InvariantCulture); break;
+						case "float": mValues[part[0]] = float.Parse(part[2], CultureInfo.InvariantCulture); break;
+						case "bool": mValues[part[0]] = bool.Parse(part[2]); break;
+						default: mValues[part[0]] = part[2]; break;
+					}
+				}
+				return mValues;
+			}
+		}
+
+		internal T Get<T>(string key, T defaultValue)
 		{
 			object value;
-			return sValues.TryGetValue(key, out value) && value is T ? (T)value : defaultValue;
+			return Values.TryGetValue(key, out value) && value is T ? (T)value : defaultValue;
+		}
+
+		internal void Set(string key, object value) { Values[key] = value; }
+		internal bool HasKey(string key) { return Values.ContainsKey(key); }
+
+		internal void DeleteAll()
+		{
+			mValues = new Dictionary<string, object>();
+			File.Delete(mFile);
+		}
+
+		internal void Save()
+		{
+			List<string> lines = new List<string>();
+			foreach (KeyValuePair<string, object> pair in Values)
+			{
+				string type = pair.Value is int ? "int" : pair.Value is float ? "float" : pair.Value is bool ? "bool" : "string";
+				lines.Add(pair.Key + "\t" + type + "\t" + Convert.ToString(pair.Value, CultureInfo.InvariantCulture));
+			}
+			File.WriteAllLines(mFile, lines);
 		}
 	}
 
