@@ -82,7 +82,7 @@ public class Player : MonoBehaviour
 	}
 
 	// At the end of a run and back at the start, the skid stops as when the handle is let go.
-	void StopSkid()
+	public void StopSkid()
 	{
 		if (mSteer != 0)
 		{

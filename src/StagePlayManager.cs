@@ -237,6 +237,7 @@ public class StagePlayManager : MonoBehaviour
 		if (!kIsRecord) return;
 
 		kIsPlay = false;
+		mPlayer.StopSkid();
 		Everyplay.StopRecording();
 		Everyplay.ShowSharingModal();
 		UI2DManager.Instance.RecordButtonOn(false);

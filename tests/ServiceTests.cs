@@ -125,7 +125,9 @@ public class ServiceTests
 		int coins = Game.Coins;
 
 		Game.Tap("StageManager", "RecordStart");
-		Game.Wait(5);
+		Game.Wait(20);
+		AudioSource skid = Game.Get("Sound/SkidEffect").GetComponent<AudioSource>();
+		Assert.True(skid.isPlaying);
 		Game.Tap("StageManager", "RecordStop");
 		float distance = Game.Car.kDriveDistance;
 		Assert.False(Game.Stage.kIsRecord || Game.Stage.kIsPlay);
@@ -136,6 +138,7 @@ public class ServiceTests
 		Assert.Equal(distance, Game.Car.kDriveDistance);
 		Assert.True(Game.Active("2D UI/ResultPannel"));
 		Assert.Equal(coins, Game.Coins);
+		Assert.False(skid.isPlaying);
 	}
 
 	/// <summary>Upload, download and network views of the cloud dialog, and closing it.</summary>
