@@ -20,8 +20,8 @@ public class GaragePannel : MonoBehaviour
 	
 	/// <summary>
 	/// OnEnable runs before Start in Unity, so on the first activation mScrollView is still null
-	/// and OnEnable skips positioning. From the second activation on, it restores the scroll
-	/// position.
+	/// and OnEnable skips positioning; Start refreshes the slots itself. From the second activation
+	/// on, OnEnable refreshes them and restores the scroll position.
 	/// </summary>
 	void Start()
 	{
@@ -101,6 +101,8 @@ public class GaragePannel : MonoBehaviour
 			
 			( itemTrans.Find("CarImage").GetComponent<UISprite>() ).spriteName = carInfo.sprite;
 		}
+		
+		SlotStateRefresh();
 	}
 	
 	void OnEnable()

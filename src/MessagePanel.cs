@@ -80,9 +80,10 @@ public class MessagePanel : MonoBehaviour
 
     public void UploadToCloudSuccess()
     {
-        // Only the success parts are switched here, so the view keeps whatever its sibling views
-        // were set to.
+        // The other two views are hidden, as in UploadToCloud.
         mUpload.SetActive(true);
+        mDownload.SetActive(false);
+        mNetwork.SetActive(false);
         mUploadContentLabel.gameObject.SetActive(false);
         mUploadComplete.SetActive(true);
         mUploadOkay.SetActive(true);
@@ -95,6 +96,10 @@ public class MessagePanel : MonoBehaviour
         mNetwork.SetActive(false);
 
         mDownloadContentLabel.gameObject.SetActive(true);
+        mSaveTimeLabel.gameObject.SetActive(true);
+        mCoinLabel.gameObject.SetActive(true);
+        mOpenCourseLabel.gameObject.SetActive(true);
+        mOpenCarLabel.gameObject.SetActive(true);
         // The labels are filled before the player is asked to confirm, so they show the save being
         // downloaded.
         mSaveTimeLabel.text = _saveTime;
@@ -110,7 +115,9 @@ public class MessagePanel : MonoBehaviour
     public void DownloadFromCloudSuccess()
     {
         // The detail labels are hidden and replaced by the completion mark and the OK button.
+        mUpload.SetActive(false);
         mDownload.SetActive(true);
+        mNetwork.SetActive(false);
         mDownloadContentLabel.gameObject.SetActive(false);
         mSaveTimeLabel.gameObject.SetActive(false);
         mCoinLabel.gameObject.SetActive(false);

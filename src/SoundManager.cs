@@ -18,6 +18,7 @@ public class SoundManager : MonoBehaviour {
 
     bool mRightSkidOff = true;
     bool mLeftSkidOff = true;
+    bool mIsMusicPause = false;
 
 	// Use this for initialization
     void Awake()
@@ -82,7 +83,7 @@ public class SoundManager : MonoBehaviour {
         }
 
         //SoundSetting
-        if (kIsMusic && mBGM.isPlaying == false)
+        if (kIsMusic && mIsMusicPause == false && mBGM.isPlaying == false)
         {
             SetMusic(true);
         }
@@ -98,6 +99,7 @@ public class SoundManager : MonoBehaviour {
 
         if(isMusic)
         {
+            mIsMusicPause = true;
             mBGM.Stop();
         }
 
@@ -106,6 +108,7 @@ public class SoundManager : MonoBehaviour {
 
     public void Continue()
     {
+        mIsMusicPause = false;
         instance.SetSound(instance.kIsSound);
     }
 

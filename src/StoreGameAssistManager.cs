@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections.Generic;
  
 using SA.Common.Pattern;
 
@@ -11,6 +12,7 @@ public class StoreGameAssistManager : MonoBehaviour {
 	public static StoreGameAssistManager instance;
     string mCurrentLeaderBoardID;
     int mCurrentTrackUID;
+    Queue<int> mReloadTrackUIDs = new Queue<int>();
    
 	#endregion
 
@@ -98,8 +100,8 @@ public class StoreGameAssistManager : MonoBehaviour {
 
     private void loadLeaderBoards()
     {
-        // This handler is added per load and removed only in OnDestroy, so each extra load before
-        // a success adds another subscription.
+        // Removed before it is added, so a load after a failed one leaves a single subscription.
+        GooglePlayManager.ActionLeaderboardsLoaded -= OnLeaderBoardsLoaded;
         GooglePlayManager.ActionLeaderboardsLoaded += OnLeaderBoardsLoaded;
         GooglePlayManager.Instance.LoadLeaderBoards();
         Debug.Log("Loading Leader Boards Data...");
@@ -157,11 +159,11 @@ public class StoreGameAssistManager : MonoBehaviour {
                     // ActionScoreRequestReceived passes true so a still-missing rank cannot loop.
                     if (!isTwiceReq)
                     {
+                        // Each reload's track is queued in request order, so each reply re-reads
+                        // the track that it answers.
+                        mReloadTrackUIDs.Enqueue(inTrackUID);
                         GooglePlayManager.Instance.LoadPlayerCenteredScores(tGameData.get<string>("TRACK." + (inTrackUID + 1).ToString(), "boardid"), GPBoardTimeSpan.ALL_TIME, GPCollectionType.GLOBAL, 1);
                         Debug.Log(inTrackUID.ToString() + " REGET RANK :" + tGameData.get<string>("TRACK." + (inTrackUID + 1).ToString(), "boardid"));
-                        // Only one track UID is remembered, so if several tracks request a reload
-                        // at once, every reply re-reads the last one.
-                        mCurrentTrackUID = inTrackUID;
                     }
                     score = board.GetCurrentPlayerScore(GPBoardTimeSpan.ALL_TIME, GPCollectionType.FRIENDS);
                                         
@@ -181,10 +183,11 @@ public class StoreGameAssistManager : MonoBehaviour {
 
     void ActionScoreRequestReceived(GooglePlayResult result)
     {
+        int trackUID = mReloadTrackUIDs.Dequeue();
         if(result.IsSucceeded)
         {
-            Debug.Log("ScoreRequestRecevied " + mCurrentTrackUID);
-            GetTrackRank(mCurrentTrackUID,true);
+            Debug.Log("ScoreRequestRecevied " + trackUID);
+            GetTrackRank(trackUID,true);
         }
     }
 
@@ -208,7 +211,11 @@ public class StoreGameAssistManager : MonoBehaviour {
         GooglePlayManager.ActionScoreSubmited += OnPlayerScoreUpdated;
         SA_StatusBar.text = "Score Submit Resul:  "  + result.Message;
         GPLeaderBoard board = GooglePlayManager.Instance.GetLeaderBoard(result.Leaderboard.Id);
-        board.GetCurrentPlayerScore(GPBoardTimeSpan.ALL_TIME, GPCollectionType.GLOBAL);
+        // Before the leaderboards are loaded the board is not found.
+        if (board != null)
+        {
+            board.GetCurrentPlayerScore(GPBoardTimeSpan.ALL_TIME, GPCollectionType.GLOBAL);
+        }
     }
 	 
 	void OnPlayerScoreUpdated(GP_LeaderboardResult result) 

@@ -458,9 +458,9 @@ public class UI2DManager : MonoBehaviour
 		else
 		{
 			TweenAlpha tween = NGUITweenUtil.Alpha(mLoading.gameObject, 1.0f, 0.0f);
-			// The background fades back to the 0.5 dim level used by BackgroundEnter, not to
-			// transparent.
-			NGUITweenUtil.Alpha(mBackground.gameObject, 0.0f, 0.5f);
+			// The background fades from full back to the 0.5 dim level used by BackgroundEnter, not
+			// to transparent.
+			NGUITweenUtil.Alpha(mBackground.gameObject, 1.0f, 0.5f);
 			mInGamePanel.PlayButtonEnter();
 
 			InvokeRealTime("LoadingHide", tween.duration);

@@ -141,7 +141,7 @@ public class ServiceTests
 		Assert.False(skid.isPlaying);
 	}
 
-	/// <summary>Upload, download and network views of the cloud dialog, and closing it.</summary>
+	/// <summary>Upload, download (twice) and network views of the cloud dialog, and closing it.</summary>
 	[Fact]
 	public void CloudDialogSwitchesItsViews()
 	{
@@ -168,6 +168,11 @@ public class ServiceTests
 		}
 		Assert.True(Game.Active("2D UI/MessagePanel/Download/Complete"));
 		Assert.True(Game.Active("2D UI/MessagePanel/Download/OkButton"));
+		Game.Tap("2D UI", "OpenDownloadFromCloud");
+		foreach (string label in new[] { "SaveTime", "Coin", "OpenCourse", "OpenCar" })
+		{
+			Assert.True(Game.Active("2D UI/MessagePanel/Download/" + label));
+		}
 
 		Game.Tap("2D UI", "OpenNetworkProblem");
 		Assert.True(Game.Active("2D UI/MessagePanel/Network"));
