@@ -212,16 +212,16 @@ public class GaragePannel : MonoBehaviour
 	/// </summary>
 	public bool IsBuyClassCondition(DB.CarClass _classLevel)
 	{
-		if(_classLevel == DB.CarClass.C && StagePlayManager.Instance.kHaveDClassCount < 5){
+		if(_classLevel == DB.CarClass.C && StagePlayManager.Instance.kHaveDClassCount < GameSetDef.UPGRADE_CLASS_CAR_NEED){
 			return false;
 		}
-		if(_classLevel == DB.CarClass.B && StagePlayManager.Instance.kHaveCClassCount < 5){
+		if(_classLevel == DB.CarClass.B && StagePlayManager.Instance.kHaveCClassCount < GameSetDef.UPGRADE_CLASS_CAR_NEED){
 			return false;
 		}
-		if(_classLevel == DB.CarClass.A && StagePlayManager.Instance.kHaveBClassCount < 5){
+		if(_classLevel == DB.CarClass.A && StagePlayManager.Instance.kHaveBClassCount < GameSetDef.UPGRADE_CLASS_CAR_NEED){
 			return false;
 		}
-		if(_classLevel == DB.CarClass.S && StagePlayManager.Instance.kHaveAClassCount < 5){
+		if(_classLevel == DB.CarClass.S && StagePlayManager.Instance.kHaveAClassCount < GameSetDef.UPGRADE_CLASS_CAR_NEED){
 			return false;
 		}
 		return true;
@@ -309,9 +309,9 @@ public class GaragePannel : MonoBehaviour
 			if(carInfo.classLevel == DB.CarClass.D){
 				StagePlayManager.Instance.kHaveDClassCount ++;
 				
-				// "== 5" fires the unlock notice only on the purchase that reaches five, not on
+				// "==" fires the unlock notice only on the purchase that reaches five, not on
 				// later ones.
-				if(StagePlayManager.Instance.kHaveDClassCount == 5){
+				if(StagePlayManager.Instance.kHaveDClassCount == GameSetDef.UPGRADE_CLASS_CAR_NEED){
 					if(garageData != null){
 						UI2DManager.Instance.NoticMesssage(garageData.get<string>("CAR.CCLASSOPEN", "content"));
 					}else{
@@ -323,7 +323,7 @@ public class GaragePannel : MonoBehaviour
 			if(carInfo.classLevel == DB.CarClass.C){
 				StagePlayManager.Instance.kHaveCClassCount ++;
 				
-				if(StagePlayManager.Instance.kHaveCClassCount == 5){
+				if(StagePlayManager.Instance.kHaveCClassCount == GameSetDef.UPGRADE_CLASS_CAR_NEED){
 					if(garageData != null){
 						UI2DManager.Instance.NoticMesssage(garageData.get<string>("CAR.BCLASSOPEN", "content"));
 					}else{
@@ -335,7 +335,7 @@ public class GaragePannel : MonoBehaviour
 			if(carInfo.classLevel == DB.CarClass.B){
 				StagePlayManager.Instance.kHaveBClassCount ++;
 				
-				if(StagePlayManager.Instance.kHaveBClassCount == 5){
+				if(StagePlayManager.Instance.kHaveBClassCount == GameSetDef.UPGRADE_CLASS_CAR_NEED){
 					if(garageData != null){
 						UI2DManager.Instance.NoticMesssage(garageData.get<string>("CAR.ACLASSOPEN", "content"));
 					}else{
@@ -347,7 +347,7 @@ public class GaragePannel : MonoBehaviour
 			if(carInfo.classLevel == DB.CarClass.A){
 				StagePlayManager.Instance.kHaveAClassCount ++;
 				
-				if(StagePlayManager.Instance.kHaveAClassCount == 5){
+				if(StagePlayManager.Instance.kHaveAClassCount == GameSetDef.UPGRADE_CLASS_CAR_NEED){
 					if(garageData != null){
 						UI2DManager.Instance.NoticMesssage(garageData.get<string>("CAR.SCLASSOPEN", "content"));
 					}else{

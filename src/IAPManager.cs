@@ -106,7 +106,7 @@ public class IAPManager : MonoBehaviour, IStoreListener
                     SetNoADS();
                     break;
                 case "COIN":
-                    StagePlayManager.Instance.SetAddMoney(30000);
+                    StagePlayManager.Instance.SetAddMoney(GameSetDef.BUY_COIN_BUNDLE);
                     break;
                 default:
                     break;

@@ -309,7 +309,7 @@ public class InGamePannel : MonoBehaviour
         GoogleAnalyticsManager.instance.Race(StagePlayManager.Instance.kSelectTrack, "START", StagePlayManager.Instance.kSelectCar);
 
         // 가이드.
-        if(PlayerPrefs.GetInt("GamePlayCount") < 3)
+        if(PlayerPrefs.GetInt("GamePlayCount") < GameSetDef.TOUCH_DISAPPEAR_MAX_COUNT)
         {
             // The touch guide is shown only for the first three races, because the counter stops
             // rising once it reaches 3.

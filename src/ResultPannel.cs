@@ -188,7 +188,7 @@ public class ResultPannel : MonoBehaviour {
 		}
         bool isAD = false;
         // The reward-ad button needs a loaded ad and a charge time of at least 200.
-        if (AdsManager.instance.isReadyRewardAD() && StagePlayManager.Instance.kAdChargeTime >= 200) {
+        if (AdsManager.instance.isReadyRewardAD() && StagePlayManager.Instance.kAdChargeTime >= GameSetDef.AD_WAIT_TIME) {
             isAD = true;
         }
         this.mRewardAD.SetActive(isAD);
@@ -301,9 +301,9 @@ public class ResultPannel : MonoBehaviour {
         if (DriveBonus > 0) {
             DB.TrackInfo trackInfo = DB.kTrackInfoList [StagePlayManager.Instance.kSelectTrack];
             if (trackInfo.driveLevel == DB.DriveLevel.Extreme) {
-                ExtremeReward += DriveBonus * 5;
+                ExtremeReward += DriveBonus * GameSetDef.EX_ADD_DRIVE_PERCENT_REWARD;
             }
-            int Reward = DriveBonus * 5;
+            int Reward = DriveBonus * GameSetDef.DRIVE_PERCENT_REWARD;
             TotalReward += Reward;
             this.mRewardList.Add(Reward);
             this.mDriveRewardBlink = true;
@@ -315,9 +315,9 @@ public class ResultPannel : MonoBehaviour {
             // Cleared here so redisplaying the panel cannot grant the finish reward twice.
             StagePlayManager.Instance.kIsFinishResult = false;
             if (trackInfo.driveLevel == DB.DriveLevel.Extreme) {
-                ExtremeReward += 100;
+                ExtremeReward += GameSetDef.EX_ADD_FINISH_REWARD;
             }
-            int Reward = 100;
+            int Reward = GameSetDef.FINISH_REWARD;
             TotalReward += Reward;
             this.mRewardList.Add(Reward);
             this.mFinishRewardBlink = true;
@@ -339,9 +339,9 @@ public class ResultPannel : MonoBehaviour {
                 ObscuredPrefs.SetInt(BestCarIndexKey, StagePlayManager.Instance.kSelectCar+1);
 
                 if (trackInfo.driveLevel == DB.DriveLevel.Extreme) {
-			        ExtremeReward += 500;
+			        ExtremeReward += GameSetDef.EX_ADD_BEST_RECORD_REWARD;
 		        }
-                Reward = 500;
+                Reward = GameSetDef.BEST_RECORD_REWARD;
                 TotalReward += Reward;
                 this.mRewardList.Add(Reward);
                 this.mBestRewardBlink = true;
@@ -386,9 +386,9 @@ public class ResultPannel : MonoBehaviour {
 
                 //Reward
                 if (trackInfo.driveLevel == DB.DriveLevel.Extreme) {
-                    ExtremeReward += ((index - truthIndex) * 0);
+                    ExtremeReward += ((index - truthIndex) * GameSetDef.EX_ADD_MISSION_REWARD);
                 }
-                Reward = (index - truthIndex) * 1000;
+                Reward = (index - truthIndex) * GameSetDef.MISSION_REWARD;
                 TotalReward += Reward;
                 this.mRewardList.Add(Reward);
 

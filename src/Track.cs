@@ -269,15 +269,15 @@ public class Track : MonoBehaviour
         for (int i = 0; i < kLeftAnimationList.Count; i++)
         {
             AnimationInfo animInfo = kLeftAnimationList[i];
-            animInfo.totalDelay = animInfo.index * 0.3f;
-            animInfo.totalRuntime = 0.2f;
+            animInfo.totalDelay = animInfo.index * GameSetDef.EX_TRACK_DELAY_TIME;
+            animInfo.totalRuntime = GameSetDef.EX_TRACK_MOVE_TIME;
         }
 
         for (int i = 0; i < kRightAnimationList.Count; i++)
         {
             AnimationInfo animInfo = kRightAnimationList[i];
-            animInfo.totalDelay = animInfo.index * 0.3f;
-            animInfo.totalRuntime = 0.2f;
+            animInfo.totalDelay = animInfo.index * GameSetDef.EX_TRACK_DELAY_TIME;
+            animInfo.totalRuntime = GameSetDef.EX_TRACK_MOVE_TIME;
         }
       
     }
