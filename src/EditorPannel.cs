@@ -55,7 +55,7 @@ public class EditorPannel : MonoBehaviour
 		mAccelationLabel.text = ((mPlayer.kAcceleration + PlayerPrefs.GetFloat("ACCELATION")) * 10).ToString();
         mCarInGarageLabel.text = DB.kCarInfoList[mEditorCarIndex].name;
         mTrackListLabel.text = DB.kTrackInfoList[mEditorTrackListIndex].name;
-        mMoneyLabel.text = ObscuredPrefs.GetInt("`MyCoin2015").ToString();
+        mMoneyLabel.text = ObscuredPrefs.GetInt(StrDef.MY_COIN).ToString();
 	}
 
 	/// <summary>
@@ -142,7 +142,7 @@ public class EditorPannel : MonoBehaviour
 
     public void RefreshMoney()
     {
-         ObscuredPrefs.SetInt("`MyCoin2015",0);
+         ObscuredPrefs.SetInt(StrDef.MY_COIN,0);
     }
 
     /// <summary>
@@ -187,8 +187,8 @@ public class EditorPannel : MonoBehaviour
             DB.CarInfo carInfo = DB.kCarInfoList[index];
             ObscuredPrefs.SetInt(carInfo.prefab, 0);
         }
-        PlayerPrefs.SetInt("SelectCar", 0);
-        StagePlayManager.Instance.SetSelectCar(PlayerPrefs.GetInt("SelectCar"));
+        PlayerPrefs.SetInt(StrDef.MY_SELECT_CAR, 0);
+        StagePlayManager.Instance.SetSelectCar(PlayerPrefs.GetInt(StrDef.MY_SELECT_CAR));
     }
 
     public void NextTrackList()
@@ -233,8 +233,8 @@ public class EditorPannel : MonoBehaviour
         {
             ObscuredPrefs.SetInt(DB.kTrackInfoList[index].prefab, 0);
         }
-        ObscuredPrefs.SetInt("SelectTrack", 0);
-        StagePlayManager.Instance.SetSelectTrack(ObscuredPrefs.GetInt("SelectTrack"));
+        ObscuredPrefs.SetInt(StrDef.MY_SELECT_TRACK, 0);
+        StagePlayManager.Instance.SetSelectTrack(ObscuredPrefs.GetInt(StrDef.MY_SELECT_TRACK));
     }
 
 	/// <summary>
@@ -244,9 +244,9 @@ public class EditorPannel : MonoBehaviour
 	{
 		for (int index = 0; index < DB.kTrackInfoList.Count; index++)
 		{
-			string bestTimeKey = DB.kTrackInfoList[index].prefab + "BestTime";
-			string bestCarKey = DB.kTrackInfoList[index].prefab + "BestCar";
-            string bestMissionKey = DB.kTrackInfoList[index].prefab + "Mission";
+			string bestTimeKey = DB.kTrackInfoList[index].prefab + StrDef.TRACK_BEST_TIME;
+			string bestCarKey = DB.kTrackInfoList[index].prefab + StrDef.TRACK_BEST_CAR;
+            string bestMissionKey = DB.kTrackInfoList[index].prefab + StrDef.TRACK_MISSION;
 			ObscuredPrefs.SetFloat(bestTimeKey, 0.0f);
 			ObscuredPrefs.SetString(bestCarKey, string.Empty);
             ObscuredPrefs.SetInt(bestMissionKey, 0);
@@ -280,7 +280,7 @@ public class EditorPannel : MonoBehaviour
 
     public void RefreshPlayCount()
     {
-        PlayerPrefs.SetInt("GamePlayCount", 0);
+        PlayerPrefs.SetInt(StrDef.MY_PLAY_COUNT, 0);
     }
     
     public void InvokeRealTime(string functionName, float delay)

@@ -36,7 +36,7 @@ public class GaragePannel : MonoBehaviour
 		
 		// Grid item 0 is the coin bundle and item N is car N-1, so the saved car index is shifted
 		// by one. For example, a saved car 2 gives item 3.
-		mCurrentSelectIndex = ObscuredPrefs.GetInt("SelectCar")+1;
+		mCurrentSelectIndex = ObscuredPrefs.GetInt(StrDef.MY_SELECT_CAR)+1;
 		
 		// have car count
 		for(int i=0 ; i < DB.kCarInfoList.Count ; i++){
@@ -127,7 +127,7 @@ public class GaragePannel : MonoBehaviour
 	}
 	
 	private void SlotStateRefresh(){
-		int myCoin = ObscuredPrefs.GetInt("`MyCoin2015");
+		int myCoin = ObscuredPrefs.GetInt(StrDef.MY_COIN);
 		
 		for(int i=0 ; i < DB.kCarInfoList.Count ; i++){
 			DB.CarInfo carInfo = DB.kCarInfoList[i];
@@ -299,7 +299,7 @@ public class GaragePannel : MonoBehaviour
         DocsPin.DocsData garageData = DocsPin.DocsRoot.findData("GameData");
 		// The price is checked against the saved coin count before ownership is written and the
 		// coins are deducted.
-		if(carInfo.price <= ObscuredPrefs.GetInt("`MyCoin2015")){
+		if(carInfo.price <= ObscuredPrefs.GetInt(StrDef.MY_COIN)){
 			ObscuredPrefs.SetInt(carInfo.prefab, 1);
 			
 			StagePlayManager.Instance.SetAddMoney(-carInfo.price);

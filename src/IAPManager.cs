@@ -130,7 +130,7 @@ public class IAPManager : MonoBehaviour, IStoreListener
 
     private static void SetNoADS()
     {
-        ObscuredPrefs.SetInt("NoAd", 1);
+        ObscuredPrefs.SetInt(StrDef.SETTING_NO_AD, 1);
         AdsManager.instance.mIsRemoveAD = true;
 
         UI2DManager.Instance.NoAdUpdate();

@@ -179,7 +179,7 @@ public class InGamePannel : MonoBehaviour
         else
         {
             // With no tween running, the label follows the stored coin value every frame.
-            mMyMoneyLabel.text = ObscuredPrefs.GetInt("`MyCoin2015").ToString();
+            mMyMoneyLabel.text = ObscuredPrefs.GetInt(StrDef.MY_COIN).ToString();
         }
 
         // 시간
@@ -220,7 +220,7 @@ public class InGamePannel : MonoBehaviour
     {
         mCurAddMoneyTweenTime = 0.0f;
         mIsAddMoneyTween = true;
-        mMyOldMoney = ObscuredPrefs.GetInt("`MyCoin2015");
+        mMyOldMoney = ObscuredPrefs.GetInt(StrDef.MY_COIN);
 
         // The target total never goes below 0, even when a negative amount exceeds the balance.
         if (mMyOldMoney + _addMoney < 0)
@@ -309,12 +309,12 @@ public class InGamePannel : MonoBehaviour
         GoogleAnalyticsManager.instance.Race(StagePlayManager.Instance.kSelectTrack, "START", StagePlayManager.Instance.kSelectCar);
 
         // 가이드.
-        if(PlayerPrefs.GetInt("GamePlayCount") < GameSetDef.TOUCH_DISAPPEAR_MAX_COUNT)
+        if(PlayerPrefs.GetInt(StrDef.MY_PLAY_COUNT) < GameSetDef.TOUCH_DISAPPEAR_MAX_COUNT)
         {
             // The touch guide is shown only for the first three races, because the counter stops
             // rising once it reaches 3.
-            int count = PlayerPrefs.GetInt("GamePlayCount");
-            PlayerPrefs.SetInt("GamePlayCount", count + 1);
+            int count = PlayerPrefs.GetInt(StrDef.MY_PLAY_COUNT);
+            PlayerPrefs.SetInt(StrDef.MY_PLAY_COUNT, count + 1);
 
             mLeftTouchLabel.gameObject.SetActive(true);
             mRightTouchLabel.gameObject.SetActive(true);

@@ -12,26 +12,26 @@ public class PatchUpdate
 	/// </summary>
 	public static void Apply()
 	{
-		if (!ObscuredPrefs.GetBool("ExtremeUpdate", false))
+		if (!ObscuredPrefs.GetBool(StrDef.UPDATE_EXTREME, false))
 		{
-			ObscuredPrefs.SetInt("SelectCar", 0);
-			int exCleared = ObscuredPrefs.GetInt(DB.kTrackInfoList[34].prefab + "Mission");
+			ObscuredPrefs.SetInt(StrDef.MY_SELECT_CAR, 0);
+			int exCleared = ObscuredPrefs.GetInt(DB.kTrackInfoList[34].prefab + StrDef.TRACK_MISSION);
 			if (exCleared > 0)
 			{
 				ObscuredPrefs.SetInt(DB.kTrackInfoList[34].openTrack, 1);
 			}
-			ObscuredPrefs.SetBool("ExtremeUpdate", true);
+			ObscuredPrefs.SetBool(StrDef.UPDATE_EXTREME, true);
 		}
 
-		if (!ObscuredPrefs.GetBool("2015_09_13", false))
+		if (!ObscuredPrefs.GetBool(StrDef.UPDATE_2015_09_13, false))
 		{
-			ObscuredPrefs.SetInt("SelectCar", 0);
-			int exCleared = ObscuredPrefs.GetInt(DB.kTrackInfoList[38].prefab + "Mission");
+			ObscuredPrefs.SetInt(StrDef.MY_SELECT_CAR, 0);
+			int exCleared = ObscuredPrefs.GetInt(DB.kTrackInfoList[38].prefab + StrDef.TRACK_MISSION);
 			if (exCleared > 0)
 			{
 				ObscuredPrefs.SetInt(DB.kTrackInfoList[38].openTrack, 1);
 			}
-			ObscuredPrefs.SetBool("2015_09_13", true);
+			ObscuredPrefs.SetBool(StrDef.UPDATE_2015_09_13, true);
 		}
 	}
 }

@@ -163,7 +163,7 @@ public class ResultPannel : MonoBehaviour {
     /// </summary>
     private void WorldRankUpdate() {
 		int UID = DB.kTrackInfoList[StagePlayManager.Instance.kSelectTrack].UID;
-		int Rank = ObscuredPrefs.GetInt("WorldRank"+UID);
+		int Rank = ObscuredPrefs.GetInt(StrDef.TRACK_BEST_TIME_WORLD_RANK+UID);
 		if (Rank == 0) {
 			this.mWorldRankLabel.text = "-";
 		} else {
@@ -213,7 +213,7 @@ public class ResultPannel : MonoBehaviour {
 
 		// The stored mission count turns on that many stars. Only indices 0 to 4 have a sprite, so
 		// larger values light all five.
-		int MissionIndex = ObscuredPrefs.GetInt(trackInfo.prefab + "Mission");
+		int MissionIndex = ObscuredPrefs.GetInt(trackInfo.prefab + StrDef.TRACK_MISSION);
 		for (int i=0;i<MissionIndex;i++) {
 			if (i == 0) {
 				this.mStarSpr0.gameObject.SetActive(true);
@@ -323,18 +323,18 @@ public class ResultPannel : MonoBehaviour {
             this.mFinishRewardBlink = true;
 
             //베스트 보상.
-            string BestTimeKey = trackInfo.prefab + "BestTime";
+            string BestTimeKey = trackInfo.prefab + StrDef.TRACK_BEST_TIME;
             float beatTime = ObscuredPrefs.GetFloat(BestTimeKey);
 
             // A stored 0 means no best time yet, so the first finish always sets one.
             if (beatTime == 0 || beatTime > StagePlayManager.Instance.kTimeLab) {
                 ObscuredPrefs.SetFloat(BestTimeKey, StagePlayManager.Instance.kTimeLab);
 
-                string BestCarKey = trackInfo.prefab + "BestCar";
+                string BestCarKey = trackInfo.prefab + StrDef.TRACK_BEST_CAR;
                 string carName = DB.kCarInfoList[StagePlayManager.Instance.kSelectCar].name;
                 ObscuredPrefs.SetString(BestCarKey, carName);
 
-                string BestCarIndexKey = trackInfo.prefab + "BestCarIndex";
+                string BestCarIndexKey = trackInfo.prefab + StrDef.TRACK_BEST_CAR_INDEX;
                 // Stored one-based, so 0 can still mean no best car.
                 ObscuredPrefs.SetInt(BestCarIndexKey, StagePlayManager.Instance.kSelectCar+1);
 
@@ -351,7 +351,7 @@ public class ResultPannel : MonoBehaviour {
             
             int cUID = trackInfo.UID;
 
-            int truthIndex = ObscuredPrefs.GetInt(trackInfo.prefab + "Mission");
+            int truthIndex = ObscuredPrefs.GetInt(trackInfo.prefab + StrDef.TRACK_MISSION);
             // Finishing always earns the first star. Each mission time that the lap beats adds one
             // more, for at most 5.
             int index = 1;
@@ -382,7 +382,7 @@ public class ResultPannel : MonoBehaviour {
             // stars animate. For example, going from 2 to 4 stars pays 2000 and animates Star2 and
             // Star3.
             if (index > truthIndex) {
-                ObscuredPrefs.SetInt(trackInfo.prefab + "Mission", index);
+                ObscuredPrefs.SetInt(trackInfo.prefab + StrDef.TRACK_MISSION, index);
 
                 //Reward
                 if (trackInfo.driveLevel == DB.DriveLevel.Extreme) {
@@ -478,7 +478,7 @@ public class ResultPannel : MonoBehaviour {
     }
 
     private void BestLabTime() {
-		string BestTimeKey = DB.kTrackInfoList[StagePlayManager.Instance.kSelectTrack].prefab + "BestTime";
+		string BestTimeKey = DB.kTrackInfoList[StagePlayManager.Instance.kSelectTrack].prefab + StrDef.TRACK_BEST_TIME;
         float beatTime = ObscuredPrefs.GetFloat(BestTimeKey);
 
 		if(beatTime == 0){

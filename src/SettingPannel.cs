@@ -54,7 +54,7 @@ public class SettingPannel : MonoBehaviour {
 
         // With no saved choice, level 3 is highlighted, but the quality level itself is not
         // changed here.
-        int QualityLevel = PlayerPrefs.GetInt("QUALITYLEVEL", 3);
+        int QualityLevel = PlayerPrefs.GetInt(StrDef.SETTING_QUALITYLEVEL, 3);
         SelectGraphicLevelButton(QualityLevel);
     }
 
@@ -94,20 +94,20 @@ public class SettingPannel : MonoBehaviour {
     /// resolution as it is, so switching back up keeps 720x1280.
     /// </summary>
     public void GraphicLevel1() {
-        PlayerPrefs.SetInt("QUALITYLEVEL", 1);
+        PlayerPrefs.SetInt(StrDef.SETTING_QUALITYLEVEL, 1);
         QualitySettings.SetQualityLevel(1);
         Screen.SetResolution(720,1280, true);
         SelectGraphicLevelButton(1);
     }
 
     public void GraphicLevel2() {
-        PlayerPrefs.SetInt("QUALITYLEVEL", 2);  
+        PlayerPrefs.SetInt(StrDef.SETTING_QUALITYLEVEL, 2);  
         QualitySettings.SetQualityLevel(2);
         SelectGraphicLevelButton(2);
     }
 
     public void GraphicLevel3() {
-        PlayerPrefs.SetInt("QUALITYLEVEL", 3);
+        PlayerPrefs.SetInt(StrDef.SETTING_QUALITYLEVEL, 3);
         QualitySettings.SetQualityLevel(3);
         SelectGraphicLevelButton(3);
     }
@@ -184,7 +184,7 @@ public class SettingPannel : MonoBehaviour {
     /// refresh it.
     /// </summary>
     public void NoAdUpdate() { 
-        if (ObscuredPrefs.GetInt("NoAd") == 1) {
+        if (ObscuredPrefs.GetInt(StrDef.SETTING_NO_AD) == 1) {
             this.mNoAD.gameObject.SetActive(false);
         } else {
             this.mNoAD.gameObject.SetActive(true);

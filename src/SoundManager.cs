@@ -25,14 +25,14 @@ public class SoundManager : MonoBehaviour {
     {
         instance = this;
 
-        if (ObscuredPrefs.HasKey("Music") == false)
+        if (ObscuredPrefs.HasKey(StrDef.SETTING_MUSIC) == false)
         {
-            ObscuredPrefs.SetInt("Music", 1);
+            ObscuredPrefs.SetInt(StrDef.SETTING_MUSIC, 1);
         }
 
-        if (ObscuredPrefs.HasKey("Sound") == false)
+        if (ObscuredPrefs.HasKey(StrDef.SETTING_SOUND) == false)
         {
-            ObscuredPrefs.SetInt("Sound", 1);
+            ObscuredPrefs.SetInt(StrDef.SETTING_SOUND, 1);
         }
 
     }
@@ -43,7 +43,7 @@ public class SoundManager : MonoBehaviour {
         mSkidEffect = transform.Find("SkidEffect").GetComponent<AudioSource>();
         mBGM = transform.Find("BackgroundMusic").GetComponent<AudioSource>();
 
-        if (ObscuredPrefs.GetInt("Music") == 1)
+        if (ObscuredPrefs.GetInt(StrDef.SETTING_MUSIC) == 1)
         {
             SetMusic(true);
         }
@@ -52,7 +52,7 @@ public class SoundManager : MonoBehaviour {
             SetMusic(false);
         }
 
-        if (ObscuredPrefs.GetInt("Sound") == 1)
+        if (ObscuredPrefs.GetInt(StrDef.SETTING_SOUND) == 1)
         {
             SetSound(true);
         }
@@ -118,11 +118,11 @@ public class SoundManager : MonoBehaviour {
 
         if(kIsMusic)
         {
-            ObscuredPrefs.SetInt("Music", 1);
+            ObscuredPrefs.SetInt(StrDef.SETTING_MUSIC, 1);
         }
         else
         {
-            ObscuredPrefs.SetInt("Music", 0);
+            ObscuredPrefs.SetInt(StrDef.SETTING_MUSIC, 0);
         }
 
         if(_on)
@@ -147,11 +147,11 @@ public class SoundManager : MonoBehaviour {
 
         if (kIsSound)
         {
-            ObscuredPrefs.SetInt("Sound", 1);
+            ObscuredPrefs.SetInt(StrDef.SETTING_SOUND, 1);
         }
         else
         {
-            ObscuredPrefs.SetInt("Sound", 0);
+            ObscuredPrefs.SetInt(StrDef.SETTING_SOUND, 0);
         }
 
         if (_on == false)

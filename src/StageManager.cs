@@ -14,7 +14,7 @@ public class StageManager : MonoBehaviour
     {
         Instance = this;
 
-        var qualityIndex = PlayerPrefs.GetInt("QUALITYLEVEL", 3);       
+        var qualityIndex = PlayerPrefs.GetInt(StrDef.SETTING_QUALITYLEVEL, 3);       
 
         QualitySettings.SetQualityLevel(qualityIndex);
 

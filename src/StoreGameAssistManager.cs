@@ -114,7 +114,7 @@ public class StoreGameAssistManager : MonoBehaviour {
         {
             foreach (DB.TrackInfo CurrentData in DB.kTrackInfoList)
             {
-                string tKey = CurrentData.prefab + "BestTime";
+                string tKey = CurrentData.prefab + StrDef.TRACK_BEST_TIME;
                 float RecordTime = CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetFloat(tKey);
                 // A stored best time of zero means the track was never finished, so no rank is
                 // fetched for it.

@@ -88,7 +88,7 @@ public class TrackPannel : MonoBehaviour {
 		
 		// This runs after the first OnEnable, which is skipped because mScrollView was still null
 		// then. So the first time the panel opens, it starts at the inspector default.
-		mCurrentSelectIndex = CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetInt("SelectTrack");
+		mCurrentSelectIndex = CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetInt(StrDef.MY_SELECT_TRACK);
 	}
 	
 	void OnEnable() {
@@ -184,7 +184,7 @@ public class TrackPannel : MonoBehaviour {
 			if (isUnLock == 1) {
 				itemTran.Find("UnLock").gameObject.SetActive(false);				
 			}
-			if (i == CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetInt("SelectTrack")) {
+			if (i == CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetInt(StrDef.MY_SELECT_TRACK)) {
 				itemTran.Find("Selected").gameObject.SetActive(true);				
 			} else {
 				itemTran.Find("Selected").gameObject.SetActive(false);				
@@ -194,7 +194,7 @@ public class TrackPannel : MonoBehaviour {
 			UILabel myWorldRankLabel = itemTran.Find("TrackRecord/WorldRank/MyWorldRank").GetComponent<UILabel>();
 			
 			int UID = DB.kTrackInfoList[i].UID;
-			int myWorldRank = CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetInt("WorldRank" + UID);
+			int myWorldRank = CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetInt(StrDef.TRACK_BEST_TIME_WORLD_RANK + UID);
 			// A value of 0 means no rank is stored, so a dash is shown.
 			if (myWorldRank == 0) {
 				myWorldRankLabel.text = "-";	
@@ -202,9 +202,9 @@ public class TrackPannel : MonoBehaviour {
 				myWorldRankLabel.text = myWorldRank.ToString();	
 			}
 			
-			string bestTimeKey = trackInfo.prefab + "BestTime";
-			string bestCarKey = trackInfo.prefab + "BestCar";
-			string bestCarIndexKey = trackInfo.prefab + "BestCarIndex";
+			string bestTimeKey = trackInfo.prefab + StrDef.TRACK_BEST_TIME;
+			string bestCarKey = trackInfo.prefab + StrDef.TRACK_BEST_CAR;
+			string bestCarIndexKey = trackInfo.prefab + StrDef.TRACK_BEST_CAR_INDEX;
 			float bestRecord = CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetFloat(bestTimeKey);
 			string bestCarString = CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetString(bestCarKey);
 			int bestCarIndex = CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetInt(bestCarIndexKey);
@@ -223,7 +223,7 @@ public class TrackPannel : MonoBehaviour {
 					bestCarLabel.text = bestCarString;
 				}
 			}
-			int starCount = CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetInt(trackInfo.prefab + "Mission");
+			int starCount = CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetInt(trackInfo.prefab + StrDef.TRACK_MISSION);
 			// At most five stars are shown. A stored count of 5 or more fills them all.
 			for (int j = 0; j < 5; j++) {
 				Transform frontTran = itemTran.Find("Mission/Grid/Star" + j + "/Front");
