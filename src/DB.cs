@@ -224,7 +224,7 @@ public class DB
 	/// Each call appends to the static lists without clearing them, so a second call duplicates
 	/// every car and track.
 	/// </summary>
-	public static void Upload()
+	public static void Load()
 	{
 		CarXmlLoad("Car");
 		TrackXmlLoad("Track");

@@ -32,20 +32,20 @@ public class FPSDisplay : MonoBehaviour
 		GUI.Label(rect, text, style);
 
 		// プレイ時間
-		int sec = (int)currentTime / 60;
-		int min = (int)currentTime % 60;
-		int hour = sec / 60;
-		sec %= 60;
-		text = "Play Time " + hour.ToString() + " h " + sec.ToString() + " m " + min.ToString() + " sec";
+		int min = (int)currentTime / 60;
+		int sec = (int)currentTime % 60;
+		int hour = min / 60;
+		min %= 60;
+		text = "Play Time " + hour.ToString() + " h " + min.ToString() + " m " + sec.ToString() + " sec";
 
 		// Rows are placed 20 pixels apart.
 		rect = new Rect(0, 20, w, h * 2 / 100);
 		GUI.Label(rect, text, style);
 
 		// 広告見れる時間
-		sec = (int)StagePlayManager.Instance.kAdChargeTime / 60;
-		min = (int)StagePlayManager.Instance.kAdChargeTime % 60;
-		text = "AD Time " + sec.ToString() + " m " + min.ToString() + " sec";
+		min = (int)StagePlayManager.Instance.kAdChargeTime / 60;
+		sec = (int)StagePlayManager.Instance.kAdChargeTime % 60;
+		text = "AD Time " + min.ToString() + " m " + sec.ToString() + " sec";
 
 		rect = new Rect(0, 40, w, h * 2 / 100);
 		GUI.Label(rect, text, style);

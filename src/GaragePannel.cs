@@ -313,9 +313,9 @@ public class GaragePannel : MonoBehaviour
 				// later ones.
 				if(StagePlayManager.Instance.kHaveDClassCount == GameSetDef.UPGRADE_CLASS_CAR_NEED){
 					if(garageData != null){
-						UI2DManager.Instance.NoticMesssage(garageData.get<string>("CAR.CCLASSOPEN", "content"));
+						UI2DManager.Instance.NoticMessage(garageData.get<string>("CAR.CCLASSOPEN", "content"));
 					}else{
-						UI2DManager.Instance.NoticMesssage("C class car open!");
+						UI2DManager.Instance.NoticMessage("C class car open!");
 					}
 					mIsCClassNew= true;
 				}
@@ -325,9 +325,9 @@ public class GaragePannel : MonoBehaviour
 				
 				if(StagePlayManager.Instance.kHaveCClassCount == GameSetDef.UPGRADE_CLASS_CAR_NEED){
 					if(garageData != null){
-						UI2DManager.Instance.NoticMesssage(garageData.get<string>("CAR.BCLASSOPEN", "content"));
+						UI2DManager.Instance.NoticMessage(garageData.get<string>("CAR.BCLASSOPEN", "content"));
 					}else{
-						UI2DManager.Instance.NoticMesssage("B class car open!");
+						UI2DManager.Instance.NoticMessage("B class car open!");
 					}
 					mIsBClassNew= true;
 				}
@@ -337,9 +337,9 @@ public class GaragePannel : MonoBehaviour
 				
 				if(StagePlayManager.Instance.kHaveBClassCount == GameSetDef.UPGRADE_CLASS_CAR_NEED){
 					if(garageData != null){
-						UI2DManager.Instance.NoticMesssage(garageData.get<string>("CAR.ACLASSOPEN", "content"));
+						UI2DManager.Instance.NoticMessage(garageData.get<string>("CAR.ACLASSOPEN", "content"));
 					}else{
-						UI2DManager.Instance.NoticMesssage("A class car open!");
+						UI2DManager.Instance.NoticMessage("A class car open!");
 					}
 					mIsAClassNew= true;
 				}
@@ -349,9 +349,9 @@ public class GaragePannel : MonoBehaviour
 				
 				if(StagePlayManager.Instance.kHaveAClassCount == GameSetDef.UPGRADE_CLASS_CAR_NEED){
 					if(garageData != null){
-						UI2DManager.Instance.NoticMesssage(garageData.get<string>("CAR.SCLASSOPEN", "content"));
+						UI2DManager.Instance.NoticMessage(garageData.get<string>("CAR.SCLASSOPEN", "content"));
 					}else{
-						UI2DManager.Instance.NoticMesssage("S class car open!");
+						UI2DManager.Instance.NoticMessage("S class car open!");
 					}
 					mIsSClassNew= true;
 				}

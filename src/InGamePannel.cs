@@ -186,12 +186,12 @@ public class InGamePannel : MonoBehaviour
         m2DUIString.Remove(0, m2DUIString.Length);
         // Lap time is shown as minutes:seconds:hundredths, e.g. 75.456s gives 1, 15 and 45, shown
         // as "1:15:45".
-        int time = (int)(StagePlayManager.Instance.kPlayTimeLab / (60));
-        int time2 = (int)(StagePlayManager.Instance.kPlayTimeLab - (time) * 60);
-        int time3 = (int)((StagePlayManager.Instance.kPlayTimeLab - (time) * 60 - time2) *100);
-		m2DUIString.Append(time + ":");
-		m2DUIString.AppendFormat("{0:00}:", time2);
-		m2DUIString.AppendFormat("{0:00}", time3);
+        int min = (int)(StagePlayManager.Instance.kPlayTimeLab / (60));
+        int sec = (int)(StagePlayManager.Instance.kPlayTimeLab - (min) * 60);
+        int hundredth = (int)((StagePlayManager.Instance.kPlayTimeLab - (min) * 60 - sec) *100);
+		m2DUIString.Append(min + ":");
+		m2DUIString.AppendFormat("{0:00}:", sec);
+		m2DUIString.AppendFormat("{0:00}", hundredth);
         mTimeLabel.text = m2DUIString.ToString();
 
         // 프로그래스바.

@@ -89,7 +89,7 @@ public class MessagePanel : MonoBehaviour
         mUploadOkay.SetActive(true);
     }
 
-    public void DownloadFormCloud(string _saveTime, string _coin, string _course, string _car)
+    public void DownloadFromCloud(string _saveTime, string _coin, string _course, string _car)
     {
         mUpload.SetActive(false);
         mDownload.SetActive(true);

@@ -43,7 +43,7 @@ public class ObjectPoolManager : MonoBehaviour {
         objectpools.Add(_name,_stack); //생성 될 때마다 오브젝트 풀 해시테이블에 등록
 	}
 	   
-	public GameObject GetGameObejct(string _name, Transform _parentTrans = null) //실제 오브젝트 생성할 때 사용
+	public GameObject GetGameObject(string _name, Transform _parentTrans = null) //실제 오브젝트 생성할 때 사용
 	{
         Stack<GameObject> _stack = (Stack<GameObject>)objectpools[_name];
 

@@ -9,7 +9,7 @@ public class QuitPanel : MonoBehaviour
     /// <summary>
     /// Holds the time scale from before the pause, so Hide can restore it instead of forcing 1.
     /// </summary>
-    float mCurrnetTimeScale = 1.0f;
+    float mCurrentTimeScale = 1.0f;
 
     void Start ()
     {
@@ -35,10 +35,10 @@ public class QuitPanel : MonoBehaviour
         NGUITweenUtil.Position(gameObject, new Vector3(580.0f, 0.0f, 0.0f), new Vector3(0.0f, 0.0f, 0.0f));
         gameObject.SetActive(true);
         // The scale is saved before it is zeroed, otherwise Hide would restore 0.
-        mCurrnetTimeScale = Time.timeScale;
+        mCurrentTimeScale = Time.timeScale;
         Time.timeScale = 0.0f;
         StagePlayManager.Instance.kIsPause = true;
-        SoundManager.instance.Puase(true, false);
+        SoundManager.instance.Pause(true, false);
     }
 
     public void Leave()
@@ -53,7 +53,7 @@ public class QuitPanel : MonoBehaviour
     {
         gameObject.SetActive(false);
         // Time, the pause flag and sound resume only after the panel is hidden.
-        Time.timeScale = mCurrnetTimeScale;
+        Time.timeScale = mCurrentTimeScale;
         StagePlayManager.Instance.kIsPause = false;
         SoundManager.instance.Continue();
     }

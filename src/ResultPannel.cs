@@ -24,7 +24,7 @@ public class ResultPannel : MonoBehaviour {
 
     
 
-    private UILabel mMyDirveRewardLabel;
+    private UILabel mMyDriveRewardLabel;
     private UILabel mMyFinishRewardLabel;
     private UILabel mMyBestRewardLabel;
     private UILabel mMyMissionRewardLabel;
@@ -89,7 +89,7 @@ public class ResultPannel : MonoBehaviour {
 		mMyTimeLabLabel                 = this.transform.Find("Record/MyTimeLab").GetComponent<UILabel>();
         mWorldRankLabel                 = this.transform.Find("Record/MyWorldRank").GetComponent<UILabel>();
 
-        this.mMyDirveRewardLabel        = this.transform.Find("ResultReward/DriveReward").GetComponent<UILabel>();
+        this.mMyDriveRewardLabel        = this.transform.Find("ResultReward/DriveReward").GetComponent<UILabel>();
         this.mMyFinishRewardLabel       = this.transform.Find("ResultReward/FinishReward").GetComponent<UILabel>();
         this.mMyBestRewardLabel         = this.transform.Find("ResultReward/BestReward").GetComponent<UILabel>();
         this.mMyMissionRewardLabel      = this.transform.Find("ResultReward/MissionReward").GetComponent<UILabel>();
@@ -193,7 +193,7 @@ public class ResultPannel : MonoBehaviour {
         }
         this.mRewardAD.SetActive(isAD);
 
-        if (StagePlayManager.Instance.IsRecordEnble() == false) {
+        if (StagePlayManager.Instance.IsRecordEnable() == false) {
             this.mRecordStartButton.transform.Find("Background").GetComponent<UISprite>().color = Color.gray;
             this.mRecordStartButton.defaultColor = Color.gray;     
         } else {
@@ -252,8 +252,8 @@ public class ResultPannel : MonoBehaviour {
 
         this.mCurAddEffectTime = 0;
 
-        this.mMyDirveRewardLabel.color = Color.black;
-        this.mMyDirveRewardLabel.effectColor = Color.white;
+        this.mMyDriveRewardLabel.color = Color.black;
+        this.mMyDriveRewardLabel.effectColor = Color.white;
 
         this.mMyFinishRewardLabel.color = Color.black;
         this.mMyFinishRewardLabel.effectColor = Color.white;
@@ -324,10 +324,10 @@ public class ResultPannel : MonoBehaviour {
 
             //베스트 보상.
             string BestTimeKey = trackInfo.prefab + StrDef.TRACK_BEST_TIME;
-            float beatTime = ObscuredPrefs.GetFloat(BestTimeKey);
+            float bestTime = ObscuredPrefs.GetFloat(BestTimeKey);
 
             // A stored 0 means no best time yet, so the first finish always sets one.
-            if (beatTime == 0 || beatTime > StagePlayManager.Instance.kTimeLab) {
+            if (bestTime == 0 || bestTime > StagePlayManager.Instance.kTimeLab) {
                 ObscuredPrefs.SetFloat(BestTimeKey, StagePlayManager.Instance.kTimeLab);
 
                 string BestCarKey = trackInfo.prefab + StrDef.TRACK_BEST_CAR;
@@ -351,7 +351,7 @@ public class ResultPannel : MonoBehaviour {
             
             int cUID = trackInfo.UID;
 
-            int truthIndex = ObscuredPrefs.GetInt(trackInfo.prefab + StrDef.TRACK_MISSION);
+            int recordIndex = ObscuredPrefs.GetInt(trackInfo.prefab + StrDef.TRACK_MISSION);
             // Finishing always earns the first star. Each mission time that the lap beats adds one
             // more, for at most 5.
             int index = 1;
@@ -381,20 +381,20 @@ public class ResultPannel : MonoBehaviour {
             // Only stars above the previous record pay out, at 1000 coins each, and only those
             // stars animate. For example, going from 2 to 4 stars pays 2000 and animates Star2 and
             // Star3.
-            if (index > truthIndex) {
+            if (index > recordIndex) {
                 ObscuredPrefs.SetInt(trackInfo.prefab + StrDef.TRACK_MISSION, index);
 
                 //Reward
                 if (trackInfo.driveLevel == DB.DriveLevel.Extreme) {
-                    ExtremeReward += ((index - truthIndex) * GameSetDef.EX_ADD_MISSION_REWARD);
+                    ExtremeReward += ((index - recordIndex) * GameSetDef.EX_ADD_MISSION_REWARD);
                 }
-                Reward = (index - truthIndex) * GameSetDef.MISSION_REWARD;
+                Reward = (index - recordIndex) * GameSetDef.MISSION_REWARD;
                 TotalReward += Reward;
                 this.mRewardList.Add(Reward);
 
                 this.mMissionRewardBlink = true;
                 for (int i = 0; i < index; i++) {
-                    if (truthIndex > i) {
+                    if (recordIndex > i) {
                         continue;
                     }
                     TweenScale tween = this.transform.Find("Mission/Star" + i + "/Front").GetComponent<TweenScale>();
@@ -444,8 +444,8 @@ public class ResultPannel : MonoBehaviour {
         this.mCurAddEffectTime = 0;
 
         if (this.mDriveRewardBlink == true ) {
-            this.mMyDirveRewardLabel.color = Color.yellow;
-            this.mMyDirveRewardLabel.effectColor = Color.black;
+            this.mMyDriveRewardLabel.color = Color.yellow;
+            this.mMyDriveRewardLabel.effectColor = Color.black;
             this.mDriveRewardBlink = false;
         } else if (this.mFinishRewardBlink == true) {
             this.mMyFinishRewardLabel.color = Color.yellow;
@@ -479,18 +479,18 @@ public class ResultPannel : MonoBehaviour {
 
     private void BestLabTime() {
 		string BestTimeKey = DB.kTrackInfoList[StagePlayManager.Instance.kSelectTrack].prefab + StrDef.TRACK_BEST_TIME;
-        float beatTime = ObscuredPrefs.GetFloat(BestTimeKey);
+        float bestTime = ObscuredPrefs.GetFloat(BestTimeKey);
 
-		if(beatTime == 0){
+		if(bestTime == 0){
             this.mMyBestTimeLabLabel.text = "--:--:--";
 			return;
 		}
 		
         mResultPannelString.Remove(0, mResultPannelString.Length);
         // Formatted as m:ss:mmm. For example, 83.25 gives 1:23:250.
-        int Min = (int)((beatTime / 60));
-        int Sec = (int)(beatTime - (Min * 60));
-        int Mil = (int)(((beatTime - Min * 60) - Sec) * 1000);
+        int Min = (int)((bestTime / 60));
+        int Sec = (int)(bestTime - (Min * 60));
+        int Mil = (int)(((bestTime - Min * 60) - Sec) * 1000);
         mResultPannelString.Append(Min + ":");
         mResultPannelString.AppendFormat("{0:00}:", Sec);
         mResultPannelString.AppendFormat("{0:000}", Mil);

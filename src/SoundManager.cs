@@ -89,7 +89,7 @@ public class SoundManager : MonoBehaviour {
         }
 	}
 
-    public void Puase(bool _isEffect, bool isMusic)
+    public void Pause(bool _isEffect, bool isMusic)
     {
         if (_isEffect)
         {

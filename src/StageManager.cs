@@ -18,7 +18,7 @@ public class StageManager : MonoBehaviour
 
         QualitySettings.SetQualityLevel(qualityIndex);
 
-        DB.Upload();
+        DB.Load();
         StartCoroutine(UpdatePrepare());
 
     }

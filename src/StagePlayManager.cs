@@ -120,7 +120,7 @@ public class StagePlayManager : MonoBehaviour
 		ObscuredPrefs.SetInt(openTrack, 1);
 		UI2DManager.Instance.NewTrack(true);
 		DocsData GameData = DocsRoot.findData("GameData");
-		UI2DManager.Instance.NoticMesssage(GameData != null ? GameData.get<string>("TRACK.NEWCOURSE", "content") : "New course open!");
+		UI2DManager.Instance.NoticMessage(GameData != null ? GameData.get<string>("TRACK.NEWCOURSE", "content") : "New course open!");
 	}
 
 	public void SetSelectCar(int _index)
@@ -211,7 +211,7 @@ public class StagePlayManager : MonoBehaviour
 		ObscuredPrefs.SetInt(StrDef.TRACK_BEST_TIME_WORLD_RANK + _uid, _rank);
 	}
 
-	public bool IsRecordEnble()
+	public bool IsRecordEnable()
 	{
 		return Everyplay.IsRecordingSupported();
 	}
@@ -219,7 +219,7 @@ public class StagePlayManager : MonoBehaviour
 	// The result panel's Record button: the last race is replayed from the start while recording.
 	public void RecordStart()
 	{
-		if (!IsRecordEnble()) return;
+		if (!IsRecordEnable()) return;
 
 		kIsRecord = true;
 		Everyplay.StartRecording();

@@ -29,7 +29,7 @@ public class TrackList : MonoBehaviour
 
     /// <summary>
     /// Children whose names do not follow the "Track" + index form break the finish-index parse and
-    /// the Find in TrackSizeCaculator.
+    /// the Find in TrackSizeCalculator.
     /// </summary>
     public void Prepare()
     {
@@ -58,7 +58,7 @@ public class TrackList : MonoBehaviour
                 // "Track12" gives 12; any other text left in the name makes int.Parse throw.
                 int curTrackIndex = int.Parse(trackName.Replace("Track", string.Empty));
 
-                TrackSizeCaculator(curTrackIndex);
+                TrackSizeCalculator(curTrackIndex);
             }
         }
 
@@ -69,7 +69,7 @@ public class TrackList : MonoBehaviour
     /// Sums Track0 up to the finish index, excluding the finish piece itself: a finish named Track3
     /// adds Track0 to Track2, e.g. 3.5 + 1.5 + 1.0 = 6.0.
     /// </summary>
-    private void TrackSizeCaculator(int _finishIndex)
+    private void TrackSizeCalculator(int _finishIndex)
     {
         StagePlayManager.Instance.kTotalTrackSize = 0;
         for (int index = 0; index < _finishIndex; index++)

@@ -420,7 +420,7 @@ public class UI2DManager : MonoBehaviour
 	public void OpenDownloadFromCloud()
 	{
 		mMessagePanel.gameObject.SetActive(true);
-		mMessagePanel.DownloadFormCloud("--/--/---- --:--:--", "----", "--", "--");
+		mMessagePanel.DownloadFromCloud("--/--/---- --:--:--", "----", "--", "--");
 	}
 
 	public void RefreshWorldRank()
@@ -559,7 +559,7 @@ public class UI2DManager : MonoBehaviour
 		mResultPanel.HideAdButton();
 	}
 
-	public void NoticMesssage(string _msg)
+	public void NoticMessage(string _msg)
 	{
 		mInGamePanel.Notic(_msg);
 	}

@@ -11,11 +11,11 @@ public class UI3DManager : MonoBehaviour
 	/// <summary>
 	/// Set in Awake and holds the most recently awoken instance.
 	/// </summary>
-	public static UI3DManager Instace = null;
+	public static UI3DManager Instance = null;
 
 	private void Awake()
 	{
-		Instace = this;
+		Instance = this;
 	}
 
 	// Use this for initialization

@@ -111,16 +111,16 @@ public class PartTests
 		fx.AddComponent<ParticlePoolObject>();
 		ObjectPoolManager.instance.Create("FX/Spark", "Spark", 2);
 
-		GameObject spark = ObjectPoolManager.instance.GetGameObejct("Spark");
+		GameObject spark = ObjectPoolManager.instance.GetGameObject("Spark");
 		Assert.True(spark.activeSelf);
 		spark.GetComponent<ParticlePoolObject>().Play();
 		Assert.True(spark.GetComponent<ParticleSystem>().isPlaying);
 
 		Game.Wait(0.6f);
 		Assert.False(spark.activeSelf);
-		Assert.NotNull(ObjectPoolManager.instance.GetGameObejct("Spark"));
-		Assert.NotNull(ObjectPoolManager.instance.GetGameObejct("Spark"));
-		Assert.Null(ObjectPoolManager.instance.GetGameObejct("Spark"));
+		Assert.NotNull(ObjectPoolManager.instance.GetGameObject("Spark"));
+		Assert.NotNull(ObjectPoolManager.instance.GetGameObject("Spark"));
+		Assert.Null(ObjectPoolManager.instance.GetGameObject("Spark"));
 	}
 
 	[Fact]

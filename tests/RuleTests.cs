@@ -32,7 +32,7 @@ public class RuleTests
 		EngineHost.AddAsset("Data/Track", new TextAsset(tracks + "</Track>"));
 		DB.kCarInfoList.Clear();
 		DB.kTrackInfoList.Clear();
-		DB.Upload();
+		DB.Load();
 
 		DB.CarClass[] expected = { DB.CarClass.S, DB.CarClass.S, DB.CarClass.S, DB.CarClass.A, DB.CarClass.B, DB.CarClass.C, DB.CarClass.D };
 		Assert.Equal(expected, DB.kCarInfoList.ConvertAll(c => c.classLevel).ToArray());
