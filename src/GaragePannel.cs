@@ -63,9 +63,9 @@ public class GaragePannel : MonoBehaviour
 		DocsPin.DocsData garageData = DocsPin.DocsRoot.findData("GameData");
 		
 		if(garageData != null){
-			(	mScrollViewGrid.transform.Find("Item 0/itemgroup/UnLock/NeedCoin").GetComponent<UILabel>() ).text = garageData.get<string>("SHOP.MONEY", "content");
-			(	mScrollViewGrid.transform.Find("Item 0/itemgroup/CarName").GetComponent<UILabel>() ).text = garageData.get<string>("CAR.COINBUNDLE", "content");
-			(	mScrollViewGrid.transform.Find("Item 0/itemgroup/DESCRIPTION").GetComponent<UILabel>() ).text = garageData.get<string>("SHOP.COINBUNDLE", "content");
+			mScrollViewGrid.transform.Find("Item 0/itemgroup/UnLock/NeedCoin").GetComponent<UILabel>().text = garageData.get<string>("SHOP.MONEY", "content");
+			mScrollViewGrid.transform.Find("Item 0/itemgroup/CarName").GetComponent<UILabel>().text = garageData.get<string>("CAR.COINBUNDLE", "content");
+			mScrollViewGrid.transform.Find("Item 0/itemgroup/DESCRIPTION").GetComponent<UILabel>().text = garageData.get<string>("SHOP.COINBUNDLE", "content");
 		}
 		
 		// itemNO is i + 1 because "Item 0" is taken by the coin bundle.
@@ -75,31 +75,31 @@ public class GaragePannel : MonoBehaviour
 			Transform itemTrans= mScrollViewGrid.transform.Find("Item "+itemNO+"/itemgroup");
 			
 			if(garageData != null){
-				(	itemTrans.Find("CarStatus/MaxSpeed").GetComponent<UILabel>() ).text = garageData.get<string>("TRACK.MAXSPEED", "content");
-				(	itemTrans.Find("CarStatus/MinSpeed").GetComponent<UILabel>() ).text = garageData.get<string>("TRACK.MINSPEED", "content");
-				(	itemTrans.Find("CarStatus/Acceleration").GetComponent<UILabel>() ).text = garageData.get<string>("TRACK.ACCEL", "content");
-				(	itemTrans.Find("CarStatus/Curve").GetComponent<UILabel>() ).text = garageData.get<string>("TRACK.CURVE", "content");
-				(	itemTrans.Find("CarStatus/Break").GetComponent<UILabel>() ).text = garageData.get<string>("TRACK.BREAK", "content");
+				itemTrans.Find("CarStatus/MaxSpeed").GetComponent<UILabel>().text = garageData.get<string>("TRACK.MAXSPEED", "content");
+				itemTrans.Find("CarStatus/MinSpeed").GetComponent<UILabel>().text = garageData.get<string>("TRACK.MINSPEED", "content");
+				itemTrans.Find("CarStatus/Acceleration").GetComponent<UILabel>().text = garageData.get<string>("TRACK.ACCEL", "content");
+				itemTrans.Find("CarStatus/Curve").GetComponent<UILabel>().text = garageData.get<string>("TRACK.CURVE", "content");
+				itemTrans.Find("CarStatus/Break").GetComponent<UILabel>().text = garageData.get<string>("TRACK.BREAK", "content");
 				
-				(	itemTrans.Find("ClassUnLock/CarUnlockCondition").GetComponent<UILabel>() ).text = garageData.get<string>("CAR.UNLOCK", "content");
+				itemTrans.Find("ClassUnLock/CarUnlockCondition").GetComponent<UILabel>().text = garageData.get<string>("CAR.UNLOCK", "content");
 			}
 			
 			if(garageData != null){
-				(	itemTrans.Find("CarName").GetComponent<UILabel>() ).text = garageData.get<string>("CAR."+itemNO, "content");
+				itemTrans.Find("CarName").GetComponent<UILabel>().text = garageData.get<string>("CAR."+itemNO, "content");
 			}
 			
 			itemTrans.Find("UnLock").gameObject.SetActive(true);
-			(	itemTrans.Find("UnLock/NeedCoin").GetComponent<UILabel>() ).text = carInfo.price + " Coin";
+			itemTrans.Find("UnLock/NeedCoin").GetComponent<UILabel>().text = carInfo.price + " Coin";
 			
 			itemTrans.Find("Selected").gameObject.SetActive(false);
 			
-			( itemTrans.Find("CarStatus/MaxSpeed/status_fg").GetComponent<UISprite>() ).fillAmount = (carInfo.maxSpeedLevel) / 10f;
-			( itemTrans.Find("CarStatus/MinSpeed/status_fg").GetComponent<UISprite>() ).fillAmount = (carInfo.minSpeedLevel) / 10f;
-			( itemTrans.Find("CarStatus/Curve/status_fg").GetComponent<UISprite>() ).fillAmount = (carInfo.curveLevel) / 10f;
-			( itemTrans.Find("CarStatus/Acceleration/status_fg").GetComponent<UISprite>() ).fillAmount = (carInfo.accelerationLevel) / 10f;
-			( itemTrans.Find("CarStatus/Break/status_fg").GetComponent<UISprite>() ).fillAmount = (carInfo.breakLevel) / 10f;
+			itemTrans.Find("CarStatus/MaxSpeed/status_fg").GetComponent<UISprite>().fillAmount = carInfo.maxSpeedLevel / 10f;
+			itemTrans.Find("CarStatus/MinSpeed/status_fg").GetComponent<UISprite>().fillAmount = carInfo.minSpeedLevel / 10f;
+			itemTrans.Find("CarStatus/Curve/status_fg").GetComponent<UISprite>().fillAmount = carInfo.curveLevel / 10f;
+			itemTrans.Find("CarStatus/Acceleration/status_fg").GetComponent<UISprite>().fillAmount = carInfo.accelerationLevel / 10f;
+			itemTrans.Find("CarStatus/Break/status_fg").GetComponent<UISprite>().fillAmount = carInfo.breakLevel / 10f;
 			
-			( itemTrans.Find("CarImage").GetComponent<UISprite>() ).spriteName = carInfo.sprite;
+			itemTrans.Find("CarImage").GetComponent<UISprite>().spriteName = carInfo.sprite;
 		}
 		
 		SlotStateRefresh();
@@ -142,7 +142,7 @@ public class GaragePannel : MonoBehaviour
 			unlockTransform.gameObject.SetActive(true);
 			selectedTransform.gameObject.SetActive(false);
 			
-			UILabel needCoinLabel= ( unlockTransform.Find("NeedCoin").GetComponent<UILabel>() );
+			UILabel needCoinLabel= unlockTransform.Find("NeedCoin").GetComponent<UILabel>();
 			// The price label turns red only when the car costs more than the player's current
 			// coins.
 			if(carInfo.price > myCoin){

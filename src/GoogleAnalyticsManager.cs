@@ -64,7 +64,7 @@ public class GoogleAnalyticsManager : MonoBehaviour
     {
         Debug.Log("Tapjoy Connect Success");
 
-        TJPlacement placement = TJPlacement.CreatePlacement("StageFailed");
+        TJPlacement.CreatePlacement("StageFailed");
     }
 
     public void HandleConnectFailure()
@@ -75,9 +75,6 @@ public class GoogleAnalyticsManager : MonoBehaviour
 
     public void Select(string type, int index)
     {
-        StringBuilder sb = new StringBuilder();
-        sb.AppendFormat(type + "_{0:00}", index);
-       
         Tapjoy.TrackEvent(@"SELECT", type, index.ToString());
     }
 
@@ -98,8 +95,6 @@ public class GoogleAnalyticsManager : MonoBehaviour
 
     public void BuyCar(int carIndex, int amount)
     {
-        StringBuilder sb = new StringBuilder();
-        sb.AppendFormat("CAR_{0:00}", carIndex);
     }
 
     public void GetCoinAD(int value)
@@ -118,8 +113,6 @@ public class GoogleAnalyticsManager : MonoBehaviour
         sb.AppendFormat("TRACK_{0:00}", track);
         mCurrentRacingTrack = sb.ToString();
 
-        StringBuilder carsb = new StringBuilder();
-        carsb.AppendFormat("CAR_{0:00}", selectedcar);
         mCurrentRacingCar = selectedcar.ToString();
     }
 
@@ -132,11 +125,6 @@ public class GoogleAnalyticsManager : MonoBehaviour
 
     public void RaceEnd(string status, int track)
     {
-        if (string.IsNullOrEmpty(mCurrentRacingTrack) == false && string.IsNullOrEmpty(mCurrentRacingCar) == false)
-        {
-            StringBuilder sb = new StringBuilder();
-            sb.AppendFormat("{0}/{1}", status, mCurrentRacingTrack);
-        }
         mCurrentRacingCar = string.Empty;
         mCurrentRacingTrack = string.Empty;
     }

@@ -22,9 +22,7 @@ public class HierarchyMember : MonoBehaviour
     //StageManager에서 unity play시 참조자들을 불러옴 처음에 탐색 및 초기화 해야함 
     public void Prepare()
     {
-        GameObject _tempObj = null;
-
-        _tempObj = Find("PlayerCamera");
+        GameObject _tempObj = Find("PlayerCamera");
         if (null != _tempObj)
         {
             _PlayerCamera = _tempObj.GetComponent<PlayerCamera>();

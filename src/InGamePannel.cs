@@ -120,10 +120,10 @@ public class InGamePannel : MonoBehaviour
         mPlayInfomation.GetComponent<TweenPosition>().enabled = false;
 
         mTrackNew = transform.Find("MainMenu/Track/Label").gameObject;
-        mTrackNew.gameObject.SetActive(false);
+        mTrackNew.SetActive(false);
 
         mCarNew = transform.Find("MainMenu/Garage/Notice").gameObject;
-        mCarNew.gameObject.SetActive(false);
+        mCarNew.SetActive(false);
     }
 
     void Start()
@@ -173,7 +173,7 @@ public class InGamePannel : MonoBehaviour
             }
 
             // Example: going from 100 to 150 coins, 0.5s into the 1s tween shows 125.
-            int number = (int)(Mathf.Lerp(mMyOldMoney, mMyCurMoney, ((mCurAddMoneyTweenTime / mTotalAddMoneyTweenTime))));
+            int number = (int)Mathf.Lerp(mMyOldMoney, mMyCurMoney, mCurAddMoneyTweenTime / mTotalAddMoneyTweenTime);
             mMyMoneyLabel.text = number.ToString();
         }
         else
@@ -186,9 +186,9 @@ public class InGamePannel : MonoBehaviour
         m2DUIString.Remove(0, m2DUIString.Length);
         // Lap time is shown as minutes:seconds:hundredths, e.g. 75.456s gives 1, 15 and 45, shown
         // as "1:15:45".
-        int min = (int)(StagePlayManager.Instance.kPlayTimeLab / (60));
-        int sec = (int)(StagePlayManager.Instance.kPlayTimeLab - (min) * 60);
-        int hundredth = (int)((StagePlayManager.Instance.kPlayTimeLab - (min) * 60 - sec) *100);
+        int min = (int)(StagePlayManager.Instance.kPlayTimeLab / 60);
+        int sec = (int)(StagePlayManager.Instance.kPlayTimeLab - min * 60);
+        int hundredth = (int)((StagePlayManager.Instance.kPlayTimeLab - min * 60 - sec) *100);
 		m2DUIString.Append(min + ":");
 		m2DUIString.AppendFormat("{0:00}:", sec);
 		m2DUIString.AppendFormat("{0:00}", hundredth);
@@ -271,14 +271,14 @@ public class InGamePannel : MonoBehaviour
     {
         mResultButton.gameObject.SetActive(false);
         mTimeLabel.gameObject.SetActive(true);
-        TweenPosition tweenPosition = NGUITweenUtil.Position(mPlayInfomation.gameObject, mPlayInfomation.transform.localPosition, new Vector3(0.0f, 0.0f, 0.0f));
+        NGUITweenUtil.Position(mPlayInfomation.gameObject, mPlayInfomation.transform.localPosition, new Vector3(0.0f, 0.0f, 0.0f));
     }
 
     public void ResultShape()
     {
         mTimeLabel.gameObject.SetActive(true);
         mResultButton.gameObject.SetActive(false);
-        TweenPosition tweenPosition = NGUITweenUtil.Position(mPlayInfomation.gameObject, mPlayInfomation.transform.localPosition, new Vector3(0.0f, 0.0f, 0.0f));
+        NGUITweenUtil.Position(mPlayInfomation.gameObject, mPlayInfomation.transform.localPosition, new Vector3(0.0f, 0.0f, 0.0f));
     }
 
     public void NotResultShape()
@@ -290,7 +290,7 @@ public class InGamePannel : MonoBehaviour
         else
             mResultButton.gameObject.SetActive(false);
 
-        TweenPosition tweenPosition = NGUITweenUtil.Position(mPlayInfomation.gameObject, mPlayInfomation.transform.localPosition, new Vector3(0.0f, 29.0f, 0.0f));
+        NGUITweenUtil.Position(mPlayInfomation.gameObject, mPlayInfomation.transform.localPosition, new Vector3(0.0f, 29.0f, 0.0f));
     }
 
     public void ReadyToStart()

@@ -62,8 +62,7 @@ public class LogManager : MonoBehaviour
                     continue;
                 }
 
-                string _temp = writeList[i + 1];
-                writeList[i] = _temp;
+                writeList[i] = writeList[i + 1];
             }
         }
 

@@ -349,8 +349,6 @@ public class ResultPannel : MonoBehaviour {
 
 		
             
-            int cUID = trackInfo.UID;
-
             int recordIndex = ObscuredPrefs.GetInt(trackInfo.prefab + StrDef.TRACK_MISSION);
             // Finishing always earns the first star. Each mission time that the lap beats adds one
             // more, for at most 5.
@@ -488,7 +486,7 @@ public class ResultPannel : MonoBehaviour {
 		
         mResultPannelString.Remove(0, mResultPannelString.Length);
         // Formatted as m:ss:mmm. For example, 83.25 gives 1:23:250.
-        int Min = (int)((bestTime / 60));
+        int Min = (int)(bestTime / 60);
         int Sec = (int)(bestTime - (Min * 60));
         int Mil = (int)(((bestTime - Min * 60) - Sec) * 1000);
         mResultPannelString.Append(Min + ":");

@@ -27,7 +27,6 @@ public class TitlePannel : MonoBehaviour {
             UISprite title = this.transform.Find("TitleMain").gameObject.GetComponent<UISprite>();
             int Height = title.height;
             int Width = title.width;
-            float aspect = title.aspectRatio;
             title.spriteName = GameData.get<string>("TITLE.SPRITE", "content");
             title.MakePixelPerfect();
             title.height = Height;

@@ -572,7 +572,7 @@ public class UI2DManager : MonoBehaviour
 	// 新型チェック
 	public void NewCarOpenCheck()
 	{
-		int coin = (int)CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetInt(StrDef.MY_COIN);
+		int coin = CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetInt(StrDef.MY_COIN);
 		int newCarCount = 0;
 
 		for (int i = 0; i < DB.kCarInfoList.Count; i++)
