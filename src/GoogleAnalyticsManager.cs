@@ -88,7 +88,7 @@ public class GoogleAnalyticsManager : MonoBehaviour
         // iap buy falied
     }
 
-    public void IAPSuccess(string transationIdentifier, string productIdentifier)
+    public void IAPSuccess(string transactionIdentifier, string productIdentifier)
     {
         
     }
